@@ -421,6 +421,7 @@ namespace AutoClassLibrary
             // follow name order.
             DataTable dtStudnetNo = DBHelperAccess.Query(string.Format("SELECT STUID,BJ FROM STU WHERE FLAG = {0} ORDER BY BJ,STUXM ASC", Common.MAIN_FLAG)).Tables[0];
             pb.Maximum = dtStudnetNo.Rows.Count;
+            pb.Value = 0;
             string strDatePrefix, stuId;
             int intClass;
             DataRow[] drs;
@@ -440,7 +441,7 @@ namespace AutoClassLibrary
                     // three-digit tail.
                     strNewStuId = strDatePrefix.ToString() + intClass.ToString("D2") + (i + 1).ToString("D2");
                     stuId = drs[i]["STUID"].ToString();
-                    DBHelperAccess.ExecuteSql(string.Format("UPDATE STU SET STUNO = '{0}' WHERE STUID = '{1}'", strNewStuId, SqlText(stuId)));
+                    DBHelperAccess.ExecuteSql(string.Format("UPDATE STU SET STUNO = '{0}' WHERE STUID = '{1}' AND FLAG = {2}", strNewStuId, SqlText(stuId), Common.MAIN_FLAG));
                     pb.Value += 1;
                     // DoEvents keeps the form and the progress bar repainting during the per-row
                     // updates.
