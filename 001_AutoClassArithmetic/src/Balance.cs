@@ -857,7 +857,7 @@ namespace AutoClassArithmetic
             }
             pb.Value += 1;
             // Whatever is left after the caps are reached goes to FourthTurn.
-            FourthTurn(dtBoyInfo, dtBoyGirl, AveAchieve);
+            FourthTurn(dtBoyInfo, dtBoyGirl, AveAchieve, ClassName);
         }
 
         /// <summary>
@@ -912,7 +912,8 @@ namespace AutoClassArithmetic
         /// <param name="Boy">剩余男生</param>
         /// <param name="Girl">剩余女生</param>
         /// <param name="ClassSumAchieve">班级平均成绩</param>
-        private void FourthTurn(DataTable Boy, DataTable Girl, double[] ClassSumAchieve)
+        /// <param name="classList">班级随机序列</param>
+        private void FourthTurn(DataTable Boy, DataTable Girl, double[] ClassSumAchieve, int[] classList)
         {
             DataTable dt = new DataTable();
             dt.Columns.Add("Achieve", typeof(double));
@@ -921,7 +922,7 @@ namespace AutoClassArithmetic
             {
                 DataRow dr = dt.NewRow();
                 dr["Achieve"] = ClassSumAchieve[i];
-                dr["ClassName"] = (i + 1).ToString();
+                dr["ClassName"] = classList[i].ToString();
                 dt.Rows.Add(dr);
             }
             DataView dv = dt.DefaultView;

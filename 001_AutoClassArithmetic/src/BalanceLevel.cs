@@ -39,6 +39,7 @@ namespace AutoClassArithmetic
             DataTable student = dal.GetAutoClassTable();
             //1.用最大进度值显示已处理的记录数
             _progressBar.Maximum = student.Rows.Count*2;
+            _progressBar.Value = 0;
 
             // No sort order is given, so students are dealt in the order the table returns them.
             // Unlike Snake, no score ranking is applied here.

@@ -111,8 +111,10 @@ namespace AutoClassArithmetic
 			ClassStudentCount();
 			int ClassCount = Common.MAIN_CLASSES;
 			int CourseCount = Common.MAIN_COURSES;		
-			if (CourseCount == 1 && DialogResult.OK == Common.ShowMessage(2, 1, "单科分组将使用蛇形分组，不支持小班算法，点击确定继续，取消退出分组！"))
+			if (CourseCount == 1)
 			{
+				if (DialogResult.OK != Common.ShowMessage(2, 1, "单科分组将使用蛇形分组，不支持小班算法，点击确定继续，取消退出分组！"))
+					return false;
 				Snake snake = new Snake(ref _progressBar, ref _listView);
 				return snake.Run();
 			}
@@ -1142,7 +1144,7 @@ namespace AutoClassArithmetic
 			int i = MinCount % 2;
 			if (i != 0)
 			{
-				_classVolume[0] = new int[3] { mStudent >= gStudent ? minMCount + 1 : minMCount, mStudent > gStudent ? minMCount : minMCount + 1, 0 };
+				_classVolume[0] = new int[3] { mStudent >= gStudent ? minMCount + 1 : minMCount, mStudent >= gStudent ? minMCount : minMCount + 1, 0 };
 			}
 			else
 			{

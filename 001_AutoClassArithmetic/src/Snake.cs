@@ -44,6 +44,7 @@ namespace AutoClassArithmetic
             dal.ClearResult();
             //1.用最大进度值显示已处理的记录数
             _progressBar.Maximum = _student.Rows.Count * 2;
+            _progressBar.Value = 0;
             //2.排序（总分由大到小排序）
             _student.DefaultView.Sort = "SUMSCORE DESC";
             // Rebuild the table in score order so that the write-out loop below and the Select
