@@ -62,11 +62,10 @@ namespace AutoClass.Tests
             NewScheme(Common.AUTOCLASS_SCORE, 3, 4);
             Import(2, 1, 3);
             bool result = true;
-            var seen = Dialogs(() => result = new Balance(ref pb, ref lv).Run(), Reply(DialogResult.Cancel));
-            Assert.Equal(new[] { "系统提示" }, seen);
+            Assert.Equal(1, Dialogs(() => result = new Balance(ref pb, ref lv).Run(), Reply(DialogResult.Cancel)));
             Assert.False(result);
             Assert.False(dal.IsAutoClass());
-            Dialogs(() => result = new Balance(ref pb, ref lv).Run(), Reply(DialogResult.OK));
+            Assert.Equal(1, Dialogs(() => result = new Balance(ref pb, ref lv).Run(), Reply(DialogResult.OK)));
             Assert.True(result);
             Assert.Equal("共参与分班3人 其中3人分班成功", dal.GetAutoClassResult());
         }
@@ -114,10 +113,10 @@ namespace AutoClass.Tests
             NewScheme(Common.AUTOCLASS_SCORE, 1, 2, 4);
             for (int i = 1; i <= 8; i++) Add(i.ToString(), "学生" + i, i > 4, 100 - i);
             bool result = true;
-            Dialogs(() => result = new BalanceMini(ref pb, ref lv).Run(), Reply(DialogResult.Cancel));
+            Assert.Equal(1, Dialogs(() => result = new BalanceMini(ref pb, ref lv).Run(), Reply(DialogResult.Cancel)));
             Assert.False(result);
             Assert.False(dal.IsAutoClass());
-            Dialogs(() => result = new BalanceMini(ref pb, ref lv).Run(), Reply(DialogResult.OK));
+            Assert.Equal(1, Dialogs(() => result = new BalanceMini(ref pb, ref lv).Run(), Reply(DialogResult.OK)));
             Assert.True(result);
             AssertSnakeDealing();
         }

@@ -10,12 +10,10 @@ namespace AutoClass.Tests
         public void ShowMessageReturnsTheAnswerUnderTheTitleOfItsKind()
         {
             DialogResult result = DialogResult.None;
-            var seen = Dialogs(() => result = Common.ShowMessage(2, 2, "是否继续？"), Reply(DialogResult.Yes));
+            Assert.Equal(1, Dialogs(() => result = Common.ShowMessage(2, 2, "是否继续？"), Reply(DialogResult.Yes)));
             Assert.Equal(DialogResult.Yes, result);
-            Assert.Equal(new[] { "系统提示" }, seen);
-            seen = Dialogs(() => result = Common.ShowMessage(1, 3, "出错了"), Reply(DialogResult.OK));
+            Assert.Equal(1, Dialogs(() => result = Common.ShowMessage(1, 3, "出错了"), Reply(DialogResult.OK, "系统错误")));
             Assert.Equal(DialogResult.OK, result);
-            Assert.Equal(new[] { "系统错误" }, seen);
         }
     }
 }

@@ -104,18 +104,20 @@ namespace AutoClass.Tests
         }
 
         /// <summary>
-        /// 运行 run，期间用 WinForms 计时器依次应答弹出的窗体（最上层的一个），返回应答过的窗体标题
+        /// 运行 run，期间用 WinForms 计时器依次应答弹出的窗体：最上层窗体的标题与下一步相同时，
+        /// 把这一步交给窗体的消息循环去做；返回做过的步数
         /// </summary>
-        protected static List<string> Dialogs(Action run, params Action<Form>[] steps)
+        protected static int Dialogs(Action run, params (string Title, Action<Form> Act)[] steps)
         {
-            List<string> seen = new List<string>();
+            int done = 0;
             Timer timer = new Timer { Interval = 300 };
             timer.Tick += delegate
             {
-                if (Application.OpenForms.Count == 0 || seen.Count == steps.Length) return;
+                if (done == steps.Length || Application.OpenForms.Count == 0) return;
                 Form top = Application.OpenForms[Application.OpenForms.Count - 1];
-                seen.Add(top.Text);
-                steps[seen.Count - 1](top);
+                if (top.Text != steps[done].Title) return;
+                Action<Form> act = steps[done++].Act;
+                top.BeginInvoke(new Action(() => act(top)));
             };
             timer.Start();
             try
@@ -126,12 +128,12 @@ namespace AutoClass.Tests
             {
                 timer.Dispose();
             }
-            return seen;
+            return done;
         }
 
-        protected static Action<Form> Reply(DialogResult result)
+        protected static (string, Action<Form>) Reply(DialogResult result, string title = "系统提示")
         {
-            return delegate (Form f) { f.DialogResult = result; };
+            return (title, delegate (Form f) { f.DialogResult = result; });
         }
     }
 }
