@@ -49,7 +49,7 @@ namespace AutoClassSecurity
             this.txtMachineCode.Location = new System.Drawing.Point(71, 15);
             this.txtMachineCode.Name = "txtMachineCode";
             this.txtMachineCode.ReadOnly = true;
-            this.txtMachineCode.Size = new System.Drawing.Size(340, 21);
+            this.txtMachineCode.Size = new System.Drawing.Size(460, 21);
             this.txtMachineCode.TabIndex = 0;
             // 
             // lblRegisterCode
@@ -64,12 +64,12 @@ namespace AutoClassSecurity
             // 
             this.txtRegisterCode.Location = new System.Drawing.Point(71, 48);
             this.txtRegisterCode.Name = "txtRegisterCode";
-            this.txtRegisterCode.Size = new System.Drawing.Size(340, 21);
+            this.txtRegisterCode.Size = new System.Drawing.Size(460, 21);
             this.txtRegisterCode.TabIndex = 1;
             // 
             // btnRegister
             // 
-            this.btnRegister.Location = new System.Drawing.Point(255, 84);
+            this.btnRegister.Location = new System.Drawing.Point(375, 84);
             this.btnRegister.Name = "btnRegister";
             this.btnRegister.Size = new System.Drawing.Size(75, 23);
             this.btnRegister.TabIndex = 2;
@@ -80,7 +80,7 @@ namespace AutoClassSecurity
             // btnCancel
             // 
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.btnCancel.Location = new System.Drawing.Point(336, 84);
+            this.btnCancel.Location = new System.Drawing.Point(456, 84);
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 23);
             this.btnCancel.TabIndex = 3;
@@ -93,7 +93,7 @@ namespace AutoClassSecurity
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(423, 119);
+            this.ClientSize = new System.Drawing.Size(543, 119);
             this.Controls.Add(this.lblMachineCode);
             this.Controls.Add(this.txtMachineCode);
             this.Controls.Add(this.lblRegisterCode);
