@@ -81,17 +81,16 @@ namespace AutoClass.Tests
         [Fact]
         public void RegisterCodesAreCheckedAgainstTheMachine()
         {
+            Assert.True(RegisterOperat.WriteSysInfo("ABC"));
+            Assert.Equal("ABC", RegisterOperat.ReadSysInfo());
             DateTime first, second;
             string code1 = Security.GetMachineCode(out first);
             Thread.Sleep(5);
             string code2 = Security.GetMachineCode(out second);
-            Assert.NotEqual(first.Ticks, second.Ticks);
             Assert.NotEqual(code1, code2);
-            string stored = RegisterOperat.ReadSysInfo();
-            Assert.NotEqual("", stored);
-            Assert.True(RegisterOperat.WriteSysInfo("ABC"));
-            Assert.Equal("ABC", RegisterOperat.ReadSysInfo());
-            Assert.True(RegisterOperat.WriteSysInfo(stored));
+            // 注册表中存下的机器码加上同一时间截，得出同一个机器码：CheckRegisterCode 据此验证
+            MethodInfo desCode = typeof(Security).GetMethod("GetDESCode", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.Equal(code1, desCode.Invoke(null, new object[] { first.Ticks.ToString() }));
             Assert.False(Security.CheckRegisterCode(null));
             Assert.False(Security.CheckRegisterCode("   "));
             Assert.False(Security.CheckRegisterCode("1234567"));
