@@ -13,6 +13,14 @@ namespace AutoClass.Tests
             return table.Rows.Cast<DataRow>().Select(r => r[name].ToString()).ToArray();
         }
 
+        /// <summary>
+        /// 把学生 1、2、3…… 依次分到给出的班级
+        /// </summary>
+        private void Place(params int[] classes)
+        {
+            for (int i = 0; i < classes.Length; i++) dal.UpdateStudentClass((i + 1).ToString(), classes[i]);
+        }
+
         #region 分班方案
 
         [Fact]
@@ -229,9 +237,7 @@ namespace AutoClass.Tests
             Add("1", "Bob", false, 60, 60, 60);
             Add("2", "Ann", true, 70, 70, 70);
             Add("3", "Cid", false, 80, 80, 80);
-            dal.UpdateStudentClass("1", 1);
-            dal.UpdateStudentClass("2", 1);
-            dal.UpdateStudentClass("3", 2);
+            Place(1, 1, 2);
             dal.AutoStudentNo(ref pb);
             string year = DateTime.Now.Year.ToString();
             Assert.Equal(new[] { year + "0101", year + "0102", year + "0201" }, dal.GetClassStudentList(0).OrderBy(s => s.StuNo).Select(s => s.StuNo));
@@ -253,10 +259,7 @@ namespace AutoClass.Tests
             Add("3", "丙", false, 60, 60, 60);
             Add("4", "丁", false, 80, 80, 80);
             Add("5", "戊", true, 0, 0, 0);
-            dal.UpdateStudentClass("1", 1);
-            dal.UpdateStudentClass("2", 1);
-            dal.UpdateStudentClass("3", 2);
-            dal.UpdateStudentClass("4", 2);
+            Place(1, 1, 2, 2);
             var report = dal.GetScoreReport();
             Assert.Equal(new[] { "1组", "2组", "统计最大差值" }, report.Select(r => r.ClassName));
             Assert.Equal(new[] { "1/1", "2/0", "1/0" }, report.Select(r => r.StuCount));
@@ -271,8 +274,7 @@ namespace AutoClass.Tests
             NewScheme(Common.AUTOCLASS_SCORE, 3, 2);
             Add("1", "甲", false, 90, 80, 70);
             Add("2", "乙", true, 70, 60, 50);
-            dal.UpdateStudentClass("1", 1);
-            dal.UpdateStudentClass("2", 1);
+            Place(1, 1);
             var report = dal.GetClassAvgReport();
             Assert.Equal(new[] { "科目1", "科目2", "科目3" }, report.Select(r => r.CourseName));
             Assert.Equal(new[] { 80d, 70d, 60d }, report.Select(r => r.AvgScore));
@@ -280,8 +282,7 @@ namespace AutoClass.Tests
             NewScheme(Common.AUTOCLASS_PSCORE, 1, 2);
             Add("1", "甲", false, 90);
             Add("2", "乙", true, 75);
-            dal.UpdateStudentClass("1", 2);
-            dal.UpdateStudentClass("2", 2);
+            Place(2, 2);
             report = dal.GetClassAvgReport();
             Assert.Equal("2组 科目1 82.5", string.Join("|", report.Select(r => r.ClassName + " " + r.CourseName + " " + r.AvgScore)));
         }
@@ -298,9 +299,7 @@ namespace AutoClass.Tests
             Add("1", "甲", false, 95);
             Add("2", "乙", true, 50);
             Add("3", "丙", false, 45);
-            dal.UpdateStudentClass("1", 1);
-            dal.UpdateStudentClass("2", 2);
-            dal.UpdateStudentClass("3", 2);
+            Place(1, 2, 2);
             var counts = dal.GetClassStuCountReport();
             Assert.Equal(10, counts.Count);
             Assert.Equal("1组 100-80 1", string.Join("|", counts.Where(c => c.StuCount > 0 && c.Order == 1).Select(c => c.ClassName + " " + c.Mark + " " + c.StuCount)));
@@ -318,7 +317,7 @@ namespace AutoClass.Tests
             Add("2", "乙", false, 100);
             Add("3", "丙", false, 60);
             Add("4", "丁", false, 0.5f);
-            foreach (string id in new[] { "1", "2", "3", "4" }) dal.UpdateStudentClass(id, 1);
+            Place(1, 1, 1, 1);
             Assert.Equal(new[] { 2, 1, 0, 0, 1 }, dal.GetClassCountGroup()[0]);
             Assert.Equal(new[] { 2, 1, 0, 0, 1 }, dal.GetClassStuCountReport().Select(c => c.StuCount));
         }
@@ -329,8 +328,7 @@ namespace AutoClass.Tests
             int fid = NewScheme(Common.AUTOCLASS_LEVEL, 3, 2);
             dal.AddStudent(new StudentModel { STUID = "1", STUXM = "甲", FLAG = fid, LEVEL1 = "A", LEVEL2 = "B", LEVEL3 = "A" });
             dal.AddStudent(new StudentModel { STUID = "2", STUXM = "乙", FLAG = fid, LEVEL1 = "A", LEVEL2 = "C", LEVEL3 = "A" });
-            dal.UpdateStudentClass("1", 2);
-            dal.UpdateStudentClass("2", 2);
+            Place(2, 2);
             var report = dal.GetLevelStuCountReport();
             Assert.Equal(new[] { "2组 科目1 A 2", "2组 科目2 B 1", "2组 科目2 C 1", "2组 科目3 A 2" },
                          report.Select(r => r.ClassName + " " + r.Level + " " + r.Mark + " " + r.StuCount));
@@ -343,8 +341,7 @@ namespace AutoClass.Tests
             Add("1", "甲", false, 90, 80, 70);
             Add("2", "乙", true, 70, 60, 50);
             Add("3", "丙", true, 50, 50, 50);
-            dal.UpdateStudentClass("1", 2);
-            dal.UpdateStudentClass("2", 1);
+            Place(2, 1);
             Assert.Equal(new[] { "2", "1" }, dal.GetClassStudentList(0).Select(s => s.StuId));
             var second = dal.GetClassStudentList(2);
             Assert.Equal("1 甲 男 2组 240", string.Join("|", second.Select(s => s.StuId + " " + s.StuName + " " + s.StuSex + " " + s.ClassName + " " + s.SumScore)));
@@ -374,10 +371,7 @@ namespace AutoClass.Tests
             Add("2", "乙", true, 85);
             Add("3", "丙", true, 70);
             Add("4", "丁", false, 75);
-            dal.UpdateStudentClass("1", 1);
-            dal.UpdateStudentClass("2", 1);
-            dal.UpdateStudentClass("3", 2);
-            dal.UpdateStudentClass("4", 2);
+            Place(1, 1, 2, 2);
             Assert.True(dal.ChangeClass(1, 1, 2, "100-80", "80-60", 0));
             Assert.Equal(new[] { 1, 2, 1, 2 }, new[] { "1", "2", "3", "4" }.Select(id => dal.GetStudent(id).BJ));
             // 2 班 80-60 段已没有女生可换
