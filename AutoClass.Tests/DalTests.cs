@@ -129,7 +129,7 @@ namespace AutoClass.Tests
             Assert.Equal(270f, stored.SUMSCORE);
             Assert.Equal(0, stored.BJ);
             Assert.Equal(0, dal.GetTrackStudentList().Rows.Count);
-            Assert.Equal("否", dal.GetViewStudentTable("")?.Rows[0]["跟踪"]);
+            Assert.Equal("否", dal.GetViewStudentTable("").Rows[0]["跟踪"]);
             Assert.Equal("", dal.GetClassStudentList("1")[0].StuNo);
             Assert.Equal("共参与分班1人 其中0人分班成功", dal.GetAutoClassResult());
         }
