@@ -18,6 +18,31 @@ namespace AutoClass.Tests
                       .OrderByDescending(s => s.SumScore).Select(s => s.Order).ToArray();
         }
 
+        private static void Invoke(object target, string method, params object[] args)
+        {
+            target.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, args);
+        }
+
+        /// <summary>
+        /// 成绩相同的四个男生，三个已在 1 班，剩下一个：2 班差的男生比剩下的多
+        /// </summary>
+        private void OneBoyLeftForAClassShortOfTwo()
+        {
+            NewScheme(Common.AUTOCLASS_SCORE, 3, 2, 4);
+            for (int i = 1; i <= 4; i++) Add(i.ToString(), "学生" + i, false, 20, 20, 20);
+            DBHelperAccess.ExecuteSql("UPDATE STU SET BJ = 1 WHERE STUID <> '4'");
+        }
+
+        /// <summary>
+        /// 第二科成绩没有录入，总分不为 0
+        /// </summary>
+        private void ImportWithAnEmptyCourse()
+        {
+            NewScheme(Common.AUTOCLASS_SCORE, 2, 2, 6);
+            Import(8, 8, 2);
+            DBHelperAccess.ExecuteSql("UPDATE STU SET SCORE2 = NULL");
+        }
+
         private void AssertSnakeDealing()
         {
             int[] boys = ClassesByRank(false);
@@ -71,13 +96,28 @@ namespace AutoClass.Tests
         }
 
         [Fact]
+        public void BalanceReadsAnEmptyCourseScoreAsZero()
+        {
+            ImportWithAnEmptyCourse();
+            Assert.True(new Balance(ref pb, ref lv).Run());
+            Assert.Equal("共参与分班16人 其中16人分班成功", dal.GetAutoClassResult());
+        }
+
+        [Fact]
+        public void BalanceTopsUpAClassOnlyWhileStudentsRemain()
+        {
+            OneBoyLeftForAClassShortOfTwo();
+            Invoke(new Balance(), "ThirdTurn", 2, 2, 2, pb);
+            Assert.Equal(2, dal.GetStudent("4").BJ);
+        }
+
+        [Fact]
         public void LeftoverStudentsGoToTheWeakestClassOfTheShuffledOrderFirst()
         {
             NewScheme(Common.AUTOCLASS_SCORE, 3, 3);
             Import(3, 3, 3);
             // 班级随机序列 {3, 1, 2} 的平均分依次为 80、60、70
-            typeof(Balance).GetMethod("FourthTurn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(new Balance(), new object[] { dal.GetStudentTable(0), dal.GetStudentTable(1), new double[] { 80, 60, 70 }, new[] { 3, 1, 2 } });
+            Invoke(new Balance(), "FourthTurn", dal.GetStudentTable(0), dal.GetStudentTable(1), new double[] { 80, 60, 70 }, new[] { 3, 1, 2 });
             Assert.Equal(new[] { 1, 2, 3 }, ClassesByRank(false));
             Assert.Equal(new[] { 3, 2, 1 }, ClassesByRank(true));
         }
@@ -105,6 +145,24 @@ namespace AutoClass.Tests
             Import(30, 30, 3);
             Assert.True(new BalanceMini(ref pb, ref lv).Run());
             Assert.Single(ClassSizes().Values, v => v[0] + v[1] == 9);
+        }
+
+        [Fact]
+        public void BalanceMiniReadsAnEmptyCourseScoreAsZero()
+        {
+            ImportWithAnEmptyCourse();
+            Assert.True(new BalanceMini(ref pb, ref lv).Run());
+            Assert.Equal("共参与分班16人 其中16人分班成功", dal.GetAutoClassResult());
+        }
+
+        [Fact]
+        public void BalanceMiniTopsUpAClassOnlyWhileStudentsRemain()
+        {
+            OneBoyLeftForAClassShortOfTwo();
+            BalanceMini mini = new BalanceMini();
+            Invoke(mini, "ClassStudentCount");
+            Invoke(mini, "ThirdTurn", 2, 2, 2, pb);
+            Assert.Equal(2, dal.GetStudent("4").BJ);
         }
 
         [Fact]

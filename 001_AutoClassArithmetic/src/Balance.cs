@@ -502,8 +502,8 @@ namespace AutoClassArithmetic
                                             // the new mean including the added student. For
                                             // example, a class total of 300 over 3 students plus a
                                             // score of 80 gives 380 / 4 = 95.
-                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + Convert.ToDouble(dtBoy.Rows[i]["SCORE" + (j + 1)])) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
-                                            ClassAchieve[Count][j] += Convert.ToDouble(dtBoy.Rows[i]["SCORE" + (j + 1)]);
+                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + Convert.ToDouble(string.IsNullOrEmpty(dtBoy.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtBoy.Rows[i]["SCORE" + (j + 1)])) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
+                                            ClassAchieve[Count][j] += Convert.ToDouble(string.IsNullOrEmpty(dtBoy.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtBoy.Rows[i]["SCORE" + (j + 1)]);
                                         }
                                         // Removing the row and then breaking keeps the loop index
                                         // from going past the shortened table.
@@ -544,8 +544,8 @@ namespace AutoClassArithmetic
                                         }
                                         for (int j = 0; j < CourseCount; j++)
                                         {
-                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + Convert.ToDouble(dtGirl.Rows[i]["SCORE" + (j + 1)])) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
-                                            ClassAchieve[Count][j] += Convert.ToDouble(dtGirl.Rows[i]["SCORE" + (j + 1)]);
+                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + Convert.ToDouble(string.IsNullOrEmpty(dtGirl.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtGirl.Rows[i]["SCORE" + (j + 1)])) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
+                                            ClassAchieve[Count][j] += Convert.ToDouble(string.IsNullOrEmpty(dtGirl.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtGirl.Rows[i]["SCORE" + (j + 1)]);
                                         }
                                         dtGirl.Rows.Remove(dtGirl.Rows[i]);
                                         break;
@@ -807,7 +807,7 @@ namespace AutoClassArithmetic
                 // each time.
                 if (Boy - ClassIndex[i][0] > 0 && dtBoyInfo.Rows.Count != 0)
                 {
-                    for (int j = 0; j < Boy - ClassIndex[i][0]; j++)
+                    for (int j = 0; j < Boy - ClassIndex[i][0] && dtBoyInfo.Rows.Count != 0; j++)
                     {
                         string ClassAchieveState = this.ClassAchieveState(Achieve, AveAchieve[i]);
                         if (ClassAchieveState == "0")
@@ -833,7 +833,7 @@ namespace AutoClassArithmetic
                 }
                 if (Girl - ClassIndex[i][1] > 0 && dtBoyGirl.Rows.Count != 0)
                 {
-                    for (int j = 0; j < Girl - ClassIndex[i][1]; j++)
+                    for (int j = 0; j < Girl - ClassIndex[i][1] && dtBoyGirl.Rows.Count != 0; j++)
                     {
                         string ClassAchieveState = this.ClassAchieveState(Achieve, AveAchieve[i]);
                         if (ClassAchieveState == "0")

@@ -501,8 +501,8 @@ namespace AutoClassArithmetic
 											// The new mean uses the sum from before this student
 											// plus the student's score, so it must be computed
 											// before SumScore is updated.
-											AvgScore[i][k] = (SumScore[i][k] + Convert.ToDouble(BoyList.Rows[j]["SCORE" + (k + 1)])) / (tj[i][0] + tj[i][1]);
-											SumScore[i][k] = SumScore[i][k] + Convert.ToDouble(BoyList.Rows[j]["SCORE" + (k + 1)]);
+											AvgScore[i][k] = (SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(BoyList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : BoyList.Rows[j]["SCORE" + (k + 1)])) / (tj[i][0] + tj[i][1]);
+											SumScore[i][k] = SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(BoyList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : BoyList.Rows[j]["SCORE" + (k + 1)]);
 										}
 										// Removing the row shifts the indexes, so the loop breaks
 										// at once.
@@ -547,8 +547,8 @@ namespace AutoClassArithmetic
 											}
 											for (int k = 0; k < CourseCount; k++)
 											{
-												AvgScore[i][k] = (SumScore[i][k] + Convert.ToDouble(GirlList.Rows[j]["SCORE" + (k + 1)])) / (tj[i][0] + tj[i][1]);
-												SumScore[i][k] = SumScore[i][k] + Convert.ToDouble(GirlList.Rows[j]["SCORE" + (k + 1)]);
+												AvgScore[i][k] = (SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(GirlList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : GirlList.Rows[j]["SCORE" + (k + 1)])) / (tj[i][0] + tj[i][1]);
+												SumScore[i][k] = SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(GirlList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : GirlList.Rows[j]["SCORE" + (k + 1)]);
 											}
 											GirlList.Rows.Remove(GirlList.Rows[j]);
 											break;
@@ -798,7 +798,7 @@ namespace AutoClassArithmetic
 				className = classList[i].ToString();
 				if (Boy - tj[i][0] > 0 && tb0.Rows.Count != 0)
 				{
-					for (int j = 0; j < Boy - tj[i][0]; j++)
+					for (int j = 0; j < Boy - tj[i][0] && tb0.Rows.Count != 0; j++)
 					{
 						string ClassState = ClassAchieveState(SumAchieve, ClassAchieveList[i]);
 						if (_classVolume[i][0] > 0)
@@ -826,7 +826,7 @@ namespace AutoClassArithmetic
 				}
 				if (Girl - tj[i][1] > 0 && tb1.Rows.Count != 0)
 				{
-					for (int j = 0; j < Girl - tj[i][1]; j++)
+					for (int j = 0; j < Girl - tj[i][1] && tb1.Rows.Count != 0; j++)
 					{
 						string ClassState = ClassAchieveState(SumAchieve, ClassAchieveList[i]);
 						if (_classVolume[i][1] > 0)
