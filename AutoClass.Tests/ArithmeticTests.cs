@@ -228,13 +228,14 @@ namespace AutoClass.Tests
         }
 
         [Fact]
-        public void SupperBalanceGivesTheBestAndWeakestBoyOneClassWithinTheClassRange()
+        public void SupperBalancePlacesEveryoneAndGivesTheBestAndWeakestBoyOneClass()
         {
             NewScheme(Common.AUTOCLASS_SCORE, 3, 4, 10);
             Import(20, 20, 3);
             Add("901", "最好", false, 100, 100, 100);
             Add("902", "最弱", false, 1, 1, 1);
             new SupperBalance().RUN();
+            Assert.Equal("共参与分班42人 其中42人分班成功", dal.GetAutoClassResult());
             Assert.NotEqual(0, dal.GetStudent("901").BJ);
             Assert.Equal(dal.GetStudent("901").BJ, dal.GetStudent("902").BJ);
             Assert.True(dal.GetClassStudentList(0).All(s => s.Order >= 1 && s.Order <= 4));
