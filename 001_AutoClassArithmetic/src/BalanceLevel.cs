@@ -150,7 +150,7 @@ namespace AutoClassArithmetic
         private DataTable GetStudentLevelTable()
         {
             // The query filters on FLAG equal to MAIN_FLAG and orders by LEVEL1, LEVEL2, LEVEL3.
-            return AutoClassLibrary.DBHelperAccess.Query(string.Format("SELECT STUID,STUXB, FROM STU WHERE FLAG = {0} ORDER BY LEVEL1,LEVEL2,LEVEL3", AutoClassLibrary.Common.MAIN_FLAG)).Tables[0];
+            return AutoClassLibrary.DBHelperAccess.Query(string.Format("SELECT STUID,STUXB FROM STU WHERE FLAG = {0} ORDER BY LEVEL1,LEVEL2,LEVEL3", AutoClassLibrary.Common.MAIN_FLAG)).Tables[0];
         }
         #endregion
     }
