@@ -502,8 +502,9 @@ namespace AutoClassArithmetic
                                             // the new mean including the added student. For
                                             // example, a class total of 300 over 3 students plus a
                                             // score of 80 gives 380 / 4 = 95.
-                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + Convert.ToDouble(string.IsNullOrEmpty(dtBoy.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtBoy.Rows[i]["SCORE" + (j + 1)])) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
-                                            ClassAchieve[Count][j] += Convert.ToDouble(string.IsNullOrEmpty(dtBoy.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtBoy.Rows[i]["SCORE" + (j + 1)]);
+                                            double CourseScore = Convert.ToDouble(string.IsNullOrEmpty(dtBoy.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtBoy.Rows[i]["SCORE" + (j + 1)]);
+                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + CourseScore) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
+                                            ClassAchieve[Count][j] += CourseScore;
                                         }
                                         // Removing the row and then breaking keeps the loop index
                                         // from going past the shortened table.
@@ -544,8 +545,9 @@ namespace AutoClassArithmetic
                                         }
                                         for (int j = 0; j < CourseCount; j++)
                                         {
-                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + Convert.ToDouble(string.IsNullOrEmpty(dtGirl.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtGirl.Rows[i]["SCORE" + (j + 1)])) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
-                                            ClassAchieve[Count][j] += Convert.ToDouble(string.IsNullOrEmpty(dtGirl.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtGirl.Rows[i]["SCORE" + (j + 1)]);
+                                            double CourseScore = Convert.ToDouble(string.IsNullOrEmpty(dtGirl.Rows[i]["SCORE" + (j + 1)].ToString()) ? "0" : dtGirl.Rows[i]["SCORE" + (j + 1)]);
+                                            AchievePerClass[Count][j] = (ClassAchieve[Count][j] + CourseScore) / (ClassIndex[Count][0] + ClassIndex[Count][1]);
+                                            ClassAchieve[Count][j] += CourseScore;
                                         }
                                         dtGirl.Rows.Remove(dtGirl.Rows[i]);
                                         break;

@@ -501,8 +501,9 @@ namespace AutoClassArithmetic
 											// The new mean uses the sum from before this student
 											// plus the student's score, so it must be computed
 											// before SumScore is updated.
-											AvgScore[i][k] = (SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(BoyList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : BoyList.Rows[j]["SCORE" + (k + 1)])) / (tj[i][0] + tj[i][1]);
-											SumScore[i][k] = SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(BoyList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : BoyList.Rows[j]["SCORE" + (k + 1)]);
+											double score = Convert.ToDouble(string.IsNullOrEmpty(BoyList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : BoyList.Rows[j]["SCORE" + (k + 1)]);
+											AvgScore[i][k] = (SumScore[i][k] + score) / (tj[i][0] + tj[i][1]);
+											SumScore[i][k] = SumScore[i][k] + score;
 										}
 										// Removing the row shifts the indexes, so the loop breaks
 										// at once.
@@ -547,8 +548,9 @@ namespace AutoClassArithmetic
 											}
 											for (int k = 0; k < CourseCount; k++)
 											{
-												AvgScore[i][k] = (SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(GirlList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : GirlList.Rows[j]["SCORE" + (k + 1)])) / (tj[i][0] + tj[i][1]);
-												SumScore[i][k] = SumScore[i][k] + Convert.ToDouble(string.IsNullOrEmpty(GirlList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : GirlList.Rows[j]["SCORE" + (k + 1)]);
+												double score = Convert.ToDouble(string.IsNullOrEmpty(GirlList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : GirlList.Rows[j]["SCORE" + (k + 1)]);
+												AvgScore[i][k] = (SumScore[i][k] + score) / (tj[i][0] + tj[i][1]);
+												SumScore[i][k] = SumScore[i][k] + score;
 											}
 											GirlList.Rows.Remove(GirlList.Rows[j]);
 											break;
