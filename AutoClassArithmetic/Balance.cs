@@ -43,7 +43,6 @@ namespace AutoClassArithmetic
             int end = classCount + 1;
             Hashtable ht = new Hashtable();
             int k = 0;
-            int count = 0;
             while (ht.Count < classCount)
             {
                 int i = r.Next(end);
@@ -53,7 +52,6 @@ namespace AutoClassArithmetic
                     ht.Add(i, i);
                     k++;
                 }
-                count++;
             }
             return arrInt;
         }
@@ -63,8 +61,7 @@ namespace AutoClassArithmetic
             Random r = new Random();
             // r.Next(1, MaxNum) returns a value from 1 to MaxNum - 1. With MaxNum 2 it is always
             // 1, and with 4 it is 1, 2 or 3.
-            int para = r.Next(1, MaxNum);
-            return para;
+            return r.Next(1, MaxNum);
         }
 
         /// <summary>
@@ -75,7 +72,6 @@ namespace AutoClassArithmetic
         {
             int MAIN_CLASSES = Common.MAIN_CLASSES;
             int MAIN_COURSES = Common.MAIN_COURSES;
-            int MAIN_MIN = Common.MAIN_MIN;
             // A single course is handled by Snake instead of the passes below.
             if (MAIN_COURSES == 1)
             {
@@ -115,8 +111,8 @@ namespace AutoClassArithmetic
                 dal.ClearResult();
                 _progressBar.Value += 1;
                 Application.DoEvents();
-                int FirstTurnboy = GetRandomNum(2);
-                int FirsrTurnGirl = GetRandomNum(4);
+                int para1 = GetRandomNum(2);
+                int para2 = GetRandomNum(4);
                 _progressBar.Value += 1;
                 double[][] Ave = getCourseAvg(MAIN_COURSES);
                 _progressBar.Value += 1;
@@ -130,7 +126,7 @@ namespace AutoClassArithmetic
                 {
                     // The caps passed here are the counts reduced by 5, and by 2 in SecondTurn.
                     // ThirdTurn uses the full counts, so each later pass may fill a class further.
-                    StudentLocation = FirstTurn(FirstTurnboy, FirsrTurnGirl, Ave, StudentCount[0] - 5, StudentCount[1] - 5, MAIN_COURSES, StudentLocation, MAIN_CLASSES, arrClassOrder);
+                    StudentLocation = FirstTurn(para1, para2, Ave, StudentCount[0] - 5, StudentCount[1] - 5, MAIN_COURSES, StudentLocation, MAIN_CLASSES, arrClassOrder);
                     _progressBar.Value += 1;
                 }
                 SecondTurn(MAIN_CLASSES, StudentCount[0] - 2, StudentCount[1] - 2, MAIN_COURSES, Ave);
@@ -177,8 +173,7 @@ namespace AutoClassArithmetic
 
             strSql.AppendFormat("SELECT {0} FROM STU ", strValue.TrimEnd(','));
             strSql.AppendFormat("WHERE STUXB = FALSE AND SUMSCORE <> 0 AND FLAG = {0}", Common.MAIN_FLAG);
-            DataSet ds = new DataSet();
-            ds = DBHelperAccess.Query(strSql.ToString());
+            DataSet ds = DBHelperAccess.Query(strSql.ToString());
             Ave[0] = new double[CourseCount];
             for (int i = 0; i < CourseCount; i++)
             {
@@ -476,7 +471,7 @@ namespace AutoClassArithmetic
                 for (int Count = 0; Count < ClassCount; Count++)    //循环班级
                 {
                     string ClassAchieveSign = ClassAchieveState(SumAchieve, AchievePerClass[Count]);
-                    string ClassSex = ClassOrder[Count].ToString();
+                    string ClassNames = ClassOrder[Count].ToString();
                     if (ClassIndex[Count][4] != 0)
                     {
                         //在男女未满的情况下插入
@@ -488,7 +483,7 @@ namespace AutoClassArithmetic
                                 {
                                     if (dtBoy.Rows[i]["state"].ToString() == ClassAchieveSign)
                                     {
-                                        InsertStudentClass(dtBoy.Rows[i]["STUID"].ToString(), ClassSex);
+                                        InsertStudentClass(dtBoy.Rows[i]["STUID"].ToString(), ClassNames);
                                         ClassIndex[Count][0] += 1;
                                         // The class becomes full for boys once its boy count
                                         // reaches the Boy cap.
@@ -533,7 +528,7 @@ namespace AutoClassArithmetic
                                 {
                                     if (dtGirl.Rows[i]["state"].ToString() == ClassAchieveSign)
                                     {
-                                        InsertStudentClass(dtGirl.Rows[i]["STUID"].ToString(), ClassSex);
+                                        InsertStudentClass(dtGirl.Rows[i]["STUID"].ToString(), ClassNames);
                                         if (ClassIndex[Count][2] == 1)
                                         {
                                             ClassIndex[Count][2] = 0;
@@ -635,7 +630,7 @@ namespace AutoClassArithmetic
             {
                 // A class is "0" for a course when its average is at or below the overall average.
                 // See StudentAchieveState for the inverse coding that makes the two strings match.
-                if (Convert.ToDouble(SumAchieveList[j]) >= ClassAchieveList[j])
+                if (SumAchieveList[j] >= ClassAchieveList[j])
                 {
                     ClassAchieveSign += "0";
                 }
@@ -664,7 +659,7 @@ namespace AutoClassArithmetic
             //班级位置
             int[][] ClassIndex = new int[ClassCount][];
             //当前班级名称
-            string ClassOrder = string.Empty;
+            string ClassNames = string.Empty;
             string sqlCount = string.Format("SELECT ROUND(AVG(SUMSCORE),2) FROM STU WHERE SUMSCORE<>0 AND FLAG = {0} AND SUMSCORE IS NOT NULL ", Common.MAIN_FLAG);
             string result = DBHelperAccess.Scalar(sqlCount);
             // An empty or NULL average is treated as 0.
@@ -677,48 +672,48 @@ namespace AutoClassArithmetic
                 Achieve = Convert.ToDouble(result);
             }
             //班级随机列表
-            int[] ClassName = GetRandom(ClassCount);
+            int[] ClassOrder = GetRandom(ClassCount);
 
             for (int i = 0; i < ClassCount; i++)
             {
-                ClassOrder = ClassName[i].ToString();
-                ClassIndex[i] = new int[5] { StudentCount(0, ClassOrder), StudentCount(1, ClassOrder), 0, 0, 1 };
+                ClassNames = ClassOrder[i].ToString();
+                ClassIndex[i] = new int[5] { StudentCount(0, ClassNames), StudentCount(1, ClassNames), 0, 0, 1 };
             }
 
             for (int i = 0; i < ClassCount; i++)
             {
-                ClassOrder = ClassName[i].ToString();
-                string sqlAvg = string.Format("SELECT ROUND(AVG(SUMSCORE),2) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, ClassOrder);
+                ClassNames = ClassOrder[i].ToString();
+                string sqlAvg = string.Format("SELECT ROUND(AVG(SUMSCORE),2) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, ClassNames);
                 // Each class's average and total are keyed by its position in the random order
-                // ClassName.
-                string strResult = DBHelperAccess.Scalar(sqlAvg).ToString();
+                // ClassOrder.
+                string strResult = DBHelperAccess.Scalar(sqlAvg);
                 AveAchieve[i] = Convert.ToDouble((strResult == "" ? "0" : strResult));
             }
             for (int i = 0; i < ClassCount; i++)
             {
-                ClassOrder = ClassName[i].ToString();
-                string sqlSum = string.Format("SELECT SUM(SUMSCORE) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, ClassOrder);
-                string strResult = DBHelperAccess.Scalar(sqlSum).ToString();
+                ClassNames = ClassOrder[i].ToString();
+                string sqlSum = string.Format("SELECT SUM(SUMSCORE) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, ClassNames);
+                string strResult = DBHelperAccess.Scalar(sqlSum);
                 SumAchieve[i] = Convert.ToDouble((strResult == "" ? "0" : strResult));
             }
 
             string BoyInfo = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND STUXB=FALSE AND SUMSCORE <> 0 AND SUMSCORE IS NOT NULL AND FLAG ={0} ORDER BY SUMSCORE", Common.MAIN_FLAG);
             string GirlInfo = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND STUXB=TRUE AND SUMSCORE <> 0 and SUMSCORE IS NOT NULL AND FLAG = {0} ORDER BY SUMSCORE", Common.MAIN_FLAG);
             DataTable dtBoyInfo = DBHelperAccess.Query(BoyInfo).Tables[0];
-            DataTable dtBoyGirl = DBHelperAccess.Query(GirlInfo).Tables[0];
+            DataTable dtGirlInfo = DBHelperAccess.Query(GirlInfo).Tables[0];
 
             dtBoyInfo.Columns.Add("state", typeof(string));
-            dtBoyGirl.Columns.Add("state", typeof(string));
+            dtGirlInfo.Columns.Add("state", typeof(string));
 
             for (int i = 0; i < dtBoyInfo.Rows.Count; i++)
             {
                 double StudentAchieve = Convert.ToDouble(dtBoyInfo.Rows[i]["SUMSCORE"]);
                 dtBoyInfo.Rows[i]["state"] = StudentAchieveState(Achieve, StudentAchieve);
             }
-            for (int i = 0; i < dtBoyGirl.Rows.Count; i++)
+            for (int i = 0; i < dtGirlInfo.Rows.Count; i++)
             {
-                double StudentAchieve = Convert.ToDouble(dtBoyGirl.Rows[i]["SUMSCORE"]);
-                dtBoyGirl.Rows[i]["state"] = StudentAchieveState(Achieve, StudentAchieve);
+                double StudentAchieve = Convert.ToDouble(dtGirlInfo.Rows[i]["SUMSCORE"]);
+                dtGirlInfo.Rows[i]["state"] = StudentAchieveState(Achieve, StudentAchieve);
             }
 
             bool IsAction = true;
@@ -728,7 +723,7 @@ namespace AutoClassArithmetic
                 // boys are tried first, then girls.
                 for (int i = ClassCount - 1; i >= 0; i--)
                 {
-                    ClassOrder = ClassName[i].ToString();
+                    ClassNames = ClassOrder[i].ToString();
                     //先插入男生
                     if (ClassIndex[i][2] == 0 && dtBoyInfo.Rows.Count != 0)
                     {
@@ -737,7 +732,7 @@ namespace AutoClassArithmetic
                         {
                             if (dtBoyInfo.Rows[j]["state"].ToString() == ClassAchieveState)
                             {
-                                InsertStudentClass(dtBoyInfo.Rows[j]["STUID"].ToString(), ClassOrder);
+                                InsertStudentClass(dtBoyInfo.Rows[j]["STUID"].ToString(), ClassNames);
                                 ClassIndex[i][0] += 1;
                                 if (Boy - ClassIndex[i][0] == 0)
                                 {
@@ -754,14 +749,14 @@ namespace AutoClassArithmetic
                             }
                         }
                     }
-                    else if (ClassIndex[i][3] == 0 && dtBoyGirl.Rows.Count != 0)
+                    else if (ClassIndex[i][3] == 0 && dtGirlInfo.Rows.Count != 0)
                     {
                         string ClassAchieveState = this.ClassAchieveState(Achieve, AveAchieve[i]);
-                        for (int j = 0; j < dtBoyGirl.Rows.Count; j++)
+                        for (int j = 0; j < dtGirlInfo.Rows.Count; j++)
                         {
-                            if (dtBoyGirl.Rows[j]["state"].ToString() == ClassAchieveState)
+                            if (dtGirlInfo.Rows[j]["state"].ToString() == ClassAchieveState)
                             {
-                                InsertStudentClass(dtBoyGirl.Rows[j]["STUID"].ToString(), ClassOrder);
+                                InsertStudentClass(dtGirlInfo.Rows[j]["STUID"].ToString(), ClassNames);
                                 if (ClassIndex[i][2] == 1)
                                 {
                                     ClassIndex[i][2] = 0;
@@ -771,12 +766,12 @@ namespace AutoClassArithmetic
                                 {
                                     ClassIndex[i][3] = 2;
                                 }
-                                SumAchieve[i] += Convert.ToDouble(dtBoyGirl.Rows[j]["SUMSCORE"]);
+                                SumAchieve[i] += Convert.ToDouble(dtGirlInfo.Rows[j]["SUMSCORE"]);
                                 AveAchieve[i] = SumAchieve[i] / (ClassIndex[i][0] + ClassIndex[i][1]);
-                                dtBoyGirl.Rows.Remove(dtBoyGirl.Rows[j]);
+                                dtGirlInfo.Rows.Remove(dtGirlInfo.Rows[j]);
                                 break;
                             }
-                            if (j == dtBoyGirl.Rows.Count - 1)
+                            if (j == dtGirlInfo.Rows.Count - 1)
                             {
                                 ClassIndex[i][4] = 0;
                             }
@@ -802,7 +797,7 @@ namespace AutoClassArithmetic
             //收尾插班
             for (int i = 0; i < ClassCount; i++)
             {
-                ClassOrder = ClassName[i].ToString();
+                ClassNames = ClassOrder[i].ToString();
                 // In this finishing step, each class tops up to the Boy or Girl cap. A class at or
                 // below the average takes the highest remaining total, and any other class takes
                 // the lowest. The table is re-sorted before every pick because rows are removed
@@ -820,7 +815,7 @@ namespace AutoClassArithmetic
                             // from here on. Later removals and the handoff to FourthTurn use that
                             // copy.
                             dtBoyInfo = dvBoy.ToTable();
-                            InsertStudentClass(dtBoyInfo.Rows[0]["STUID"].ToString(), ClassOrder);
+                            InsertStudentClass(dtBoyInfo.Rows[0]["STUID"].ToString(), ClassNames);
                             dtBoyInfo.Rows.Remove(dtBoyInfo.Rows[0]);
                         }
                         else
@@ -828,38 +823,38 @@ namespace AutoClassArithmetic
                             DataView dvBoy = dtBoyInfo.DefaultView;
                             dvBoy.Sort = "SUMSCORE Asc";
                             dtBoyInfo = dvBoy.ToTable();
-                            InsertStudentClass(dtBoyInfo.Rows[0]["STUID"].ToString(), ClassOrder);
+                            InsertStudentClass(dtBoyInfo.Rows[0]["STUID"].ToString(), ClassNames);
                             dtBoyInfo.Rows.Remove(dtBoyInfo.Rows[0]);
                         }
                     }
                 }
-                if (Girl - ClassIndex[i][1] > 0 && dtBoyGirl.Rows.Count != 0)
+                if (Girl - ClassIndex[i][1] > 0 && dtGirlInfo.Rows.Count != 0)
                 {
-                    for (int j = 0; j < Girl - ClassIndex[i][1] && dtBoyGirl.Rows.Count != 0; j++)
+                    for (int j = 0; j < Girl - ClassIndex[i][1] && dtGirlInfo.Rows.Count != 0; j++)
                     {
                         string ClassAchieveState = this.ClassAchieveState(Achieve, AveAchieve[i]);
                         if (ClassAchieveState == "0")
                         {
-                            DataView dvGirl = dtBoyGirl.DefaultView;
+                            DataView dvGirl = dtGirlInfo.DefaultView;
                             dvGirl.Sort = "SUMSCORE Desc";
-                            dtBoyGirl = dvGirl.ToTable();
-                            InsertStudentClass(dtBoyGirl.Rows[0]["STUID"].ToString(), ClassOrder);
-                            dtBoyGirl.Rows.Remove(dtBoyGirl.Rows[0]);
+                            dtGirlInfo = dvGirl.ToTable();
+                            InsertStudentClass(dtGirlInfo.Rows[0]["STUID"].ToString(), ClassNames);
+                            dtGirlInfo.Rows.Remove(dtGirlInfo.Rows[0]);
                         }
                         else
                         {
-                            DataView dvGirl = dtBoyGirl.DefaultView;
+                            DataView dvGirl = dtGirlInfo.DefaultView;
                             dvGirl.Sort = "SUMSCORE Asc";
-                            dtBoyGirl = dvGirl.ToTable();
-                            InsertStudentClass(dtBoyGirl.Rows[0]["STUID"].ToString(), ClassOrder);
-                            dtBoyGirl.Rows.Remove(dtBoyGirl.Rows[0]);
+                            dtGirlInfo = dvGirl.ToTable();
+                            InsertStudentClass(dtGirlInfo.Rows[0]["STUID"].ToString(), ClassNames);
+                            dtGirlInfo.Rows.Remove(dtGirlInfo.Rows[0]);
                         }
                     }
                 }
             }
             pb.Value += 1;
             // Whatever is left after the caps are reached goes to FourthTurn.
-            FourthTurn(dtBoyInfo, dtBoyGirl, AveAchieve, ClassName);
+            FourthTurn(dtBoyInfo, dtGirlInfo, AveAchieve, ClassOrder);
         }
 
         /// <summary>
@@ -977,7 +972,7 @@ namespace AutoClassArithmetic
             List<string> arrSection = dal.GetSectionList();
             for (int i = 0; i < arrSection.Count; i++)
             {
-                int[][] dt = dal.GetClassCountGroup();
+                int[][] classCounts = dal.GetClassCountGroup();
 
                 int max = 0;
                 // min starts at 100, so it is only updated by class counts below 100.
@@ -985,17 +980,17 @@ namespace AutoClassArithmetic
                 int maxClass = 0;
                 int minClass = 0;
 
-                for (int j = 0; j < dt.Length; j++)
+                for (int j = 0; j < classCounts.Length; j++)
                 {
-                    if (max < dt[j][i])
+                    if (max < classCounts[j][i])
                     {
-                        max = dt[j][i];
+                        max = classCounts[j][i];
                         maxClass = j;
                     }
 
-                    if (min > dt[j][i])
+                    if (min > classCounts[j][i])
                     {
-                        min = dt[j][i];
+                        min = classCounts[j][i];
                         minClass = j;
                     }
                 }
