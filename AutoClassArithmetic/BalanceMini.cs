@@ -49,7 +49,6 @@ namespace AutoClassArithmetic
 			int Max = classCount + 1;
 			Hashtable h = new Hashtable();
 			int num = 0;
-			int times = 0;
 			// Rejection sampling; the loop only ends once every value 1..classCount has been
 			// drawn, so classCount must be at least 1 or it never ends.
 			while (h.Count < classCount)
@@ -61,7 +60,6 @@ namespace AutoClassArithmetic
 					h.Add(i, i);
 					num++;
 				}
-				times++;
 			}
 			// Reorders _classVolume to follow the shuffled list: slot i takes the entry whose
 			// index [2] equals list[i]-1. Example: list {3,1,2} gives entries for indexes 2, 0, 1.
@@ -149,7 +147,7 @@ namespace AutoClassArithmetic
 			_progressBar.Value = 0;
 			_progressBar.Maximum = 11;
 			_progressBar.Value += 1;
-			System.Windows.Forms.Application.DoEvents();
+			Application.DoEvents();
 			// para1 is the number of top and bottom students taken per block in StudentInsert;
 			// para2 is the allowed deviation from the gender average per course.
 			int para1 = GetRandomNum(2);			
@@ -201,15 +199,14 @@ namespace AutoClassArithmetic
 		{
 			StringBuilder strSql = new StringBuilder();
 			double[][] Avg = new double[2][];
-			string i = string.Empty;
+			string strProperty = string.Empty;
 			for (int j = 1; j <= CourseCount; j++)
 			{
-				i += "ROUND(AVG(SCORE" + j.ToString() + "),2),";
+				strProperty += "ROUND(AVG(SCORE" + j.ToString() + "),2),";
 			}
-			strSql.AppendFormat("SELECT {0} FROM STU ", (i.TrimEnd(',')));
+			strSql.AppendFormat("SELECT {0} FROM STU ", strProperty.TrimEnd(','));
 			strSql.AppendFormat("WHERE STUXB = FALSE AND SUMSCORE <> 0 AND FLAG = {0}", Common.MAIN_FLAG);
-			DataSet ds = new DataSet();
-			ds = DBHelperAccess.Query(strSql.ToString());
+			DataSet ds = DBHelperAccess.Query(strSql.ToString());
 			Avg[0] = new double[CourseCount];
 			for (int j = 0; j < CourseCount; j++)
 			{
@@ -218,7 +215,7 @@ namespace AutoClassArithmetic
 			}
 			
 			strSql = new StringBuilder();
-			strSql.AppendFormat("SELECT {0} FROM STU ", (i.TrimEnd(',')));
+			strSql.AppendFormat("SELECT {0} FROM STU ", strProperty.TrimEnd(','));
 			strSql.AppendFormat("WHERE STUXB = TRUE AND SUMSCORE <> 0 AND FLAG = {0} ", Common.MAIN_FLAG); 
 			ds = DBHelperAccess.Query(strSql.ToString());
 			Avg[1] = new double[CourseCount];
@@ -307,35 +304,35 @@ namespace AutoClassArithmetic
 					ExamNo.Clear();
 					for (int i = 0; i < para1; i++)
 					{
-						int count1 = ((k - 1) * para1 + i);
-						int count2 = (count - (k - 1) * para1 - i - 1);
+						int FirstIndex = ((k - 1) * para1 + i);
+						int EndIndex = (count - (k - 1) * para1 - i - 1);
 						for (int j = 0; j < DoubleList.Length; j++)
 						{
-							DoubleList[j][0] = DoubleList[j][0] + Convert.ToDouble(string.IsNullOrEmpty(dt.Rows[count1]["SCORE" + (j + 1)].ToString()) ? "0" : dt.Rows[count1]["SCORE" + (j + 1)]);
-							DoubleList[j][1] = DoubleList[j][1] + Convert.ToDouble(string.IsNullOrEmpty(dt.Rows[count2]["SCORE" + (j + 1)].ToString()) ? "0" : dt.Rows[count2]["SCORE" + (j + 1)]);
+							DoubleList[j][0] = DoubleList[j][0] + Convert.ToDouble(string.IsNullOrEmpty(dt.Rows[FirstIndex]["SCORE" + (j + 1)].ToString()) ? "0" : dt.Rows[FirstIndex]["SCORE" + (j + 1)]);
+							DoubleList[j][1] = DoubleList[j][1] + Convert.ToDouble(string.IsNullOrEmpty(dt.Rows[EndIndex]["SCORE" + (j + 1)].ToString()) ? "0" : dt.Rows[EndIndex]["SCORE" + (j + 1)]);
 						}
-						ExamNo.Add(dt.Rows[count1]["STUID"]);
-						ExamNo.Add(dt.Rows[count2]["STUID"]);
+						ExamNo.Add(dt.Rows[FirstIndex]["STUID"]);
+						ExamNo.Add(dt.Rows[EndIndex]["STUID"]);
 					}
 					for (int j = 0; j < DoubleList.Length; j++)
 					{
 						DoubleList[j][2] = (DoubleList[j][0] + DoubleList[j][1]) / (para1 * 2);
 					}
-					bool tj = false;
+					bool IsTotal = false;
 					for (int i = 0; i < CourseCount; i++)
 					{
 						// The block is accepted only if every course mean lies within para2 of the
-						// gender average; the first miss stops the check, leaving tj false.
+						// gender average; the first miss stops the check, leaving IsTotal false.
 						if (DoubleList[i][2] > Avg[Sex][i] + para2 || DoubleList[i][2] < Avg[Sex][i] - para2)
 						{
 							break;
 						}
 						else if (i == CourseCount - 1)
 						{
-							tj = true;
+							IsTotal = true;
 						}
 					}
-					if (tj)
+					if (IsTotal)
 					{
 						// The whole block must fit in the remaining places for that sex in the
 						// current class.
@@ -383,7 +380,7 @@ namespace AutoClassArithmetic
 		/// <param name="Avg">每个班的平均值的集合</param> 
 		private void SecondTurn(int ClassCount, int Boy, int Girl, int CourseCount, double[][] Avg)
 		{
-			int[][] tj = new int[ClassCount][];
+			int[][] ClassIndex = new int[ClassCount][];
 			double[][] AvgScore = new double[ClassCount][];
 			double[][] SumScore = new double[ClassCount][];
 			double[] SumAchieve = new double[CourseCount];
@@ -398,24 +395,24 @@ namespace AutoClassArithmetic
 			for (int i = 0; i < ClassCount; i++)
 			{
 				string className = classList[i].ToString();
-				int GCount = StudentCount(0, className);
-				int BCount = StudentCount(1, className);
+				int BoyCount = StudentCount(0, className);
+				int GirlCount = StudentCount(1, className);
 				// [0] is filled with the sex-0 count and [1] with the sex-1 count, matching how
 				// [0] and [1] are incremented below. [2] is the boy phase: 0 active, 1 no match, 2
 				// done. [3] is the girl phase. [4] is 1 while the class is still active.
-				tj[i] = new int[5] { GCount, BCount, 0, 0, 1 };
+				ClassIndex[i] = new int[5] { BoyCount, GirlCount, 0, 0, 1 };
 			}
 			for (int i = 0; i < ClassCount; i++)
 			{
 				string className = classList[i].ToString();
 				StringBuilder strSql = new StringBuilder();
-				string i2 = string.Empty;
+				string strProperty = string.Empty;
 				AvgScore[i] = new double[CourseCount];
 				for (int j = 1; j <= CourseCount; j++)
 				{
-					i2 += "ROUND(AVG(SCORE" + j.ToString() + "),2),";
+					strProperty += "ROUND(AVG(SCORE" + j.ToString() + "),2),";
 				}
-				strSql.AppendFormat("SELECT {0} FROM STU ", (i2.TrimEnd(',')));
+				strSql.AppendFormat("SELECT {0} FROM STU ", strProperty.TrimEnd(','));
 				strSql.AppendFormat("WHERE BJ = {0} AND FLAG = {1}", className, Common.MAIN_FLAG);
 				DataTable tb = DBHelperAccess.Query(strSql.ToString()).Tables[0];
 				for (int j = 0; j < CourseCount; j++)
@@ -427,13 +424,13 @@ namespace AutoClassArithmetic
 			{
 				string className = classList[i].ToString();
 				StringBuilder strSql = new StringBuilder();
-				string i2 = string.Empty;
+				string strProperty = string.Empty;
 				SumScore[i] = new double[CourseCount];
 				for (int j = 1; j <= CourseCount; j++)
 				{
-					i2 += "SUM(SCORE" + j.ToString() + "),";
+					strProperty += "SUM(SCORE" + j.ToString() + "),";
 				}
-				strSql.AppendFormat("SELECT {0} FROM STU ", (i2.TrimEnd(',')));
+				strSql.AppendFormat("SELECT {0} FROM STU ", strProperty.TrimEnd(','));
 				strSql.AppendFormat("WHERE BJ = {0} AND FLAG = {1}", className, Common.MAIN_FLAG);
 				DataTable tb = DBHelperAccess.Query(strSql.ToString()).Tables[0];
 				for (int j = 0; j < CourseCount; j++)
@@ -443,10 +440,10 @@ namespace AutoClassArithmetic
 			}
 			// Unplaced students ascending by total score, so the first pattern match is the
 			// lowest-scoring one.
-			string sql1 = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND FLAG = {0} AND STUXB = FALSE AND SUMSCORE <> 0 AND SUMSCORE IS NOT NULL ORDER BY SUMSCORE", Common.MAIN_FLAG);
-			string sql2 = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND FLAG = {0} AND STUXB = TRUE AND SUMSCORE <> 0 AND SUMSCORE IS NOT NULL ORDER BY SUMSCORE", Common.MAIN_FLAG);
-			DataTable BoyList = DBHelperAccess.Query(sql1).Tables[0];
-			DataTable GirlList = DBHelperAccess.Query(sql2).Tables[0];
+			string strBoy = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND FLAG = {0} AND STUXB = FALSE AND SUMSCORE <> 0 AND SUMSCORE IS NOT NULL ORDER BY SUMSCORE", Common.MAIN_FLAG);
+			string strGirl = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND FLAG = {0} AND STUXB = TRUE AND SUMSCORE <> 0 AND SUMSCORE IS NOT NULL ORDER BY SUMSCORE", Common.MAIN_FLAG);
+			DataTable BoyList = DBHelperAccess.Query(strBoy).Tables[0];
+			DataTable GirlList = DBHelperAccess.Query(strGirl).Tables[0];
 			BoyList.Columns.Add("state", typeof(string));
 			GirlList.Columns.Add("state", typeof(string));
 			for (int j = 0; j < BoyList.Rows.Count; j++)
@@ -469,8 +466,8 @@ namespace AutoClassArithmetic
 				}
 				GirlList.Rows[j]["state"] = StudentAchieveState(SumAchieve, arr);
 			}			
-			bool tj3 = true;
-			while (tj3)
+			bool IsAction = true;
+			while (IsAction)
 			{
 				for (int i = 0; i < ClassCount; i++)
 				{
@@ -479,9 +476,9 @@ namespace AutoClassArithmetic
 					// pairs above-target classes with below-target students.
 					string ClassState = ClassAchieveState(SumAchieve, AvgScore[i]);
 					string className = classList[i].ToString();
-					if (tj[i][4] != 0)
+					if (ClassIndex[i][4] != 0)
 					{
-						if (tj[i][2] == 0)
+						if (ClassIndex[i][2] == 0)
 						{
 							if (BoyList.Rows.Count != 0)
 							{
@@ -491,10 +488,10 @@ namespace AutoClassArithmetic
 									if (BoyList.Rows[j]["state"].ToString() == ClassState && ( _classVolume[i][0] - 2 > 0))
 									{
 										InsertStudentClass(BoyList.Rows[j]["STUID"].ToString(), className, 0, i);
-										tj[i][0]++;
-										if (Boy - tj[i][0] == 0)
+										ClassIndex[i][0]++;
+										if (Boy - ClassIndex[i][0] == 0)
 										{
-											tj[i][2] = 2;
+											ClassIndex[i][2] = 2;
 										}
 										for (int k = 0; k < CourseCount; k++)
 										{
@@ -502,7 +499,7 @@ namespace AutoClassArithmetic
 											// plus the student's score, so it must be computed
 											// before SumScore is updated.
 											double score = Convert.ToDouble(string.IsNullOrEmpty(BoyList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : BoyList.Rows[j]["SCORE" + (k + 1)]);
-											AvgScore[i][k] = (SumScore[i][k] + score) / (tj[i][0] + tj[i][1]);
+											AvgScore[i][k] = (SumScore[i][k] + score) / (ClassIndex[i][0] + ClassIndex[i][1]);
 											SumScore[i][k] = SumScore[i][k] + score;
 										}
 										// Removing the row shifts the indexes, so the loop breaks
@@ -512,21 +509,21 @@ namespace AutoClassArithmetic
 									}
 									else
 									{
-										if (j == BoyList.Rows.Count - 1 && tj[i][2] != 2)
+										if (j == BoyList.Rows.Count - 1 && ClassIndex[i][2] != 2)
 										{
-											tj[i][2] = 1;
+											ClassIndex[i][2] = 1;
 										}
 									}
 								}
 							}
 							else
 							{
-								tj[i][2] = 2;
+								ClassIndex[i][2] = 2;
 							}
 						}
 						else
 						{
-							if (tj[i][3] == 0)
+							if (ClassIndex[i][3] == 0)
 							{
 								if (GirlList.Rows.Count != 0)
 								{
@@ -537,19 +534,19 @@ namespace AutoClassArithmetic
 											InsertStudentClass(GirlList.Rows[j]["STUID"].ToString(), className, 1, i);
 											// A successful girl placement reopens a boy phase that
 											// had found no match.
-											if (tj[i][2] == 1)
+											if (ClassIndex[i][2] == 1)
 											{
-												tj[i][2] = 0;
+												ClassIndex[i][2] = 0;
 											}
-											tj[i][1]++;
-											if (Girl - tj[i][1] == 0)
+											ClassIndex[i][1]++;
+											if (Girl - ClassIndex[i][1] == 0)
 											{
-												tj[i][3] = 2;
+												ClassIndex[i][3] = 2;
 											}
 											for (int k = 0; k < CourseCount; k++)
 											{
 												double score = Convert.ToDouble(string.IsNullOrEmpty(GirlList.Rows[j]["SCORE" + (k + 1)].ToString()) ? "0" : GirlList.Rows[j]["SCORE" + (k + 1)]);
-												AvgScore[i][k] = (SumScore[i][k] + score) / (tj[i][0] + tj[i][1]);
+												AvgScore[i][k] = (SumScore[i][k] + score) / (ClassIndex[i][0] + ClassIndex[i][1]);
 												SumScore[i][k] = SumScore[i][k] + score;
 											}
 											GirlList.Rows.Remove(GirlList.Rows[j]);
@@ -557,39 +554,39 @@ namespace AutoClassArithmetic
 										}
 										else if (j == GirlList.Rows.Count - 1)
 										{
-											tj[i][4] = 0;
+											ClassIndex[i][4] = 0;
 										}
 									}
 								}
 								else
 								{
-									tj[i][3] = 2;
+									ClassIndex[i][3] = 2;
 								}
 							}
 							else
 							{
 								// Breaks out of the class loop, so classes after this one are
 								// skipped for this pass.
-								tj[i][4] = 0;
+								ClassIndex[i][4] = 0;
 								break;
 							}
 						}
 					}
 				}
-				int tj2 = 0;
+				int ActiveClasses = 0;
 				for (int i = 0; i < ClassCount; i++)
 				{
-					tj2 = tj2 + tj[i][4];
+					ActiveClasses = ActiveClasses + ClassIndex[i][4];
 				}
 				// The loop stops when every class is inactive or both lists are empty. If neither
 				// happens, the while loop continues.
-				if (tj2 == 0)
+				if (ActiveClasses == 0)
 				{
-					tj3 = false;
+					IsAction = false;
 				}
 				if (BoyList.Rows.Count == 0 && GirlList.Rows.Count == 0)
 				{
-					tj3 = false;
+					IsAction = false;
 				}
 			}
 		}
@@ -628,7 +625,7 @@ namespace AutoClassArithmetic
 			string score = string.Empty;
 			for (int i = 0; i < SumAchieveList.Length; i++)
 			{
-				if (Convert.ToDouble(SumAchieveList[i]) >= ClassAchieveList[i])
+				if (SumAchieveList[i] >= ClassAchieveList[i])
 				{
 					score += "0";
 				}
@@ -652,145 +649,145 @@ namespace AutoClassArithmetic
 			double SumAchieve = 0d;
 			double[] ClassAchieveList = new double[ClassCount];
 			double[] ClassSumList = new double[ClassCount];
-			int[][] tj = new int[ClassCount][];
+			int[][] ClassIndex = new int[ClassCount][];
 			string className = string.Empty;
 			
-			string sql1 = string.Format("SELECT ROUND(AVG(SUMSCORE),2) FROM STU WHERE SUMSCORE<>0 AND FLAG = {0} AND SUMSCORE IS NOT NULL ", Common.MAIN_FLAG);
-			string temp = DBHelperAccess.Scalar(sql1);
-			if (string.IsNullOrEmpty(temp))
+			string sqlCount = string.Format("SELECT ROUND(AVG(SUMSCORE),2) FROM STU WHERE SUMSCORE<>0 AND FLAG = {0} AND SUMSCORE IS NOT NULL ", Common.MAIN_FLAG);
+			string result = DBHelperAccess.Scalar(sqlCount);
+			if (string.IsNullOrEmpty(result))
 			{
 				SumAchieve = 0d;
 			}
 			else
 			{
-				SumAchieve = Convert.ToDouble(temp);
+				SumAchieve = Convert.ToDouble(result);
 			}
 			
 			int[] classList = GetRandom(ClassCount);
 			for (int i = 0; i < ClassCount; i++)
 			{
 				className = classList[i].ToString();
-				int GCount = StudentCount(0, className);
-				int BCount = StudentCount(1, className);
-				tj[i] = new int[5] { GCount, BCount, 0, 0, 1 };
+				int BoyCount = StudentCount(0, className);
+				int GirlCount = StudentCount(1, className);
+				ClassIndex[i] = new int[5] { BoyCount, GirlCount, 0, 0, 1 };
 			}
 			for (int i = 0; i < ClassCount; i++)
 			{
 				className = classList[i].ToString();
 				// Class means use SUMSCORE over all current members, including zero scores.
-				string sql2 = string.Format("SELECT ROUND(AVG(SUMSCORE),2) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, className);
-				string str = DBHelperAccess.Scalar(sql2).ToString();
-				ClassAchieveList[i] = Convert.ToDouble(str == "" ? "0" : str);
+				string sqlAvg = string.Format("SELECT ROUND(AVG(SUMSCORE),2) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, className);
+				string strResult = DBHelperAccess.Scalar(sqlAvg);
+				ClassAchieveList[i] = Convert.ToDouble(strResult == "" ? "0" : strResult);
 			}
 			for (int i = 0; i < ClassCount; i++)
 			{
 				className = classList[i].ToString();
-				string sql3 = string.Format("SELECT SUM(SUMSCORE) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, className);
-				string str = DBHelperAccess.Scalar(sql3).ToString();
-				ClassSumList[i] = Convert.ToDouble(str == "" ? "0" : str);
+				string sqlSum = string.Format("SELECT SUM(SUMSCORE) FROM STU WHERE FLAG = {0} AND BJ = {1}", Common.MAIN_FLAG, className);
+				string strResult = DBHelperAccess.Scalar(sqlSum);
+				ClassSumList[i] = Convert.ToDouble(strResult == "" ? "0" : strResult);
 			}
 			
-			string sql11 = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND STUXB=FALSE AND SUMSCORE <> 0 AND SUMSCORE IS NOT NULL AND FLAG ={0} ORDER BY SUMSCORE", Common.MAIN_FLAG);
-			string sql12 = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND STUXB=TRUE AND SUMSCORE <> 0 and SUMSCORE IS NOT NULL AND FLAG = {0} ORDER BY SUMSCORE", Common.MAIN_FLAG);
-			DataTable tb0 = DBHelperAccess.Query(sql11).Tables[0];
-			DataTable tb1 = DBHelperAccess.Query(sql12).Tables[0];
-			tb0.Columns.Add("state", typeof(string));
-			tb1.Columns.Add("state", typeof(string));
-			for (int j = 0; j < tb0.Rows.Count; j++)
+			string BoyInfo = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND STUXB=FALSE AND SUMSCORE <> 0 AND SUMSCORE IS NOT NULL AND FLAG ={0} ORDER BY SUMSCORE", Common.MAIN_FLAG);
+			string GirlInfo = string.Format("SELECT * FROM STU WHERE BJ IS NULL AND STUXB=TRUE AND SUMSCORE <> 0 and SUMSCORE IS NOT NULL AND FLAG = {0} ORDER BY SUMSCORE", Common.MAIN_FLAG);
+			DataTable BoyList = DBHelperAccess.Query(BoyInfo).Tables[0];
+			DataTable GirlList = DBHelperAccess.Query(GirlInfo).Tables[0];
+			BoyList.Columns.Add("state", typeof(string));
+			GirlList.Columns.Add("state", typeof(string));
+			for (int j = 0; j < BoyList.Rows.Count; j++)
 			{
-				double score = Convert.ToDouble(tb0.Rows[j]["SUMSCORE"]);
+				double score = Convert.ToDouble(BoyList.Rows[j]["SUMSCORE"]);
 				// Uses the single-value overload: "1" when the student is at or below the grade
 				// mean.
-				tb0.Rows[j]["state"] = StudentAchieveState(SumAchieve, score);
+				BoyList.Rows[j]["state"] = StudentAchieveState(SumAchieve, score);
 			}
-			for (int j = 0; j < tb1.Rows.Count; j++)
+			for (int j = 0; j < GirlList.Rows.Count; j++)
 			{
-				double score = Convert.ToDouble(tb1.Rows[j]["SUMSCORE"]);
-				tb1.Rows[j]["state"] = StudentAchieveState(SumAchieve, score);
+				double score = Convert.ToDouble(GirlList.Rows[j]["SUMSCORE"]);
+				GirlList.Rows[j]["state"] = StudentAchieveState(SumAchieve, score);
 			}			
-			bool tj3 = true;
-			while (tj3)
+			bool IsAction = true;
+			while (IsAction)
 			{
 				// This round visits classes in reverse order.
 				for (int i = ClassCount - 1; i >= 0; i--)
 				{
 					className = classList[i].ToString();
-					if (tj[i][2] == 0 && tb0.Rows.Count != 0)
+					if (ClassIndex[i][2] == 0 && BoyList.Rows.Count != 0)
 					{
 						string ClassState = ClassAchieveState(SumAchieve, ClassAchieveList[i]);
-						for (int j = 0; j < tb0.Rows.Count; j++)
+						for (int j = 0; j < BoyList.Rows.Count; j++)
 						{
-							if (tb0.Rows[j]["state"].ToString() == ClassState && ( _classVolume[i][0] > 0))
+							if (BoyList.Rows[j]["state"].ToString() == ClassState && ( _classVolume[i][0] > 0))
 							{
-								InsertStudentClass(tb0.Rows[j]["STUID"].ToString(), className, 0, i);
-								tj[i][0]++;
-								if (Boy - tj[i][0] == 0)
+								InsertStudentClass(BoyList.Rows[j]["STUID"].ToString(), className, 0, i);
+								ClassIndex[i][0]++;
+								if (Boy - ClassIndex[i][0] == 0)
 								{
-									tj[i][2] = 2;
+									ClassIndex[i][2] = 2;
 								}
-								ClassSumList[i] = ClassSumList[i] + Convert.ToDouble(tb0.Rows[j]["SUMSCORE"]);
-								// Denominator counts from the tj array, which was seeded from the
-								// database at the start of this round.
-								ClassAchieveList[i] = ClassSumList[i] / (tj[i][0] + tj[i][1]);
-								tb0.Rows.Remove(tb0.Rows[j]);
+								ClassSumList[i] = ClassSumList[i] + Convert.ToDouble(BoyList.Rows[j]["SUMSCORE"]);
+								// Denominator counts from the ClassIndex array, which was seeded from
+								// the database at the start of this round.
+								ClassAchieveList[i] = ClassSumList[i] / (ClassIndex[i][0] + ClassIndex[i][1]);
+								BoyList.Rows.Remove(BoyList.Rows[j]);
 								break;
 							}
 							else
 							{
-								if (j == tb0.Rows.Count - 1 && tj[i][2] != 2)
+								if (j == BoyList.Rows.Count - 1 && ClassIndex[i][2] != 2)
 								{
-									tj[i][2] = 1;
+									ClassIndex[i][2] = 1;
 								}
 							}
 						}
 					}
 					else
 					{
-						if (tj[i][3] == 0 && tb1.Rows.Count != 0)
+						if (ClassIndex[i][3] == 0 && GirlList.Rows.Count != 0)
 						{
 							string ClassState = ClassAchieveState(SumAchieve, ClassAchieveList[i]);
-							for (int j = 0; j < tb1.Rows.Count; j++)
+							for (int j = 0; j < GirlList.Rows.Count; j++)
 							{
-								if (tb1.Rows[j]["state"].ToString() == ClassState && ( _classVolume[i][1] > 0))
+								if (GirlList.Rows[j]["state"].ToString() == ClassState && ( _classVolume[i][1] > 0))
 								{
-									InsertStudentClass(tb1.Rows[j]["STUID"].ToString(), className, 1, i);
-									if (tj[i][2] == 1)
+									InsertStudentClass(GirlList.Rows[j]["STUID"].ToString(), className, 1, i);
+									if (ClassIndex[i][2] == 1)
 									{
-										tj[i][2] = 0;
+										ClassIndex[i][2] = 0;
 									}
-									tj[i][1]++;
-									if (Girl - tj[i][1] == 0)
+									ClassIndex[i][1]++;
+									if (Girl - ClassIndex[i][1] == 0)
 									{
-										tj[i][3] = 2;
+										ClassIndex[i][3] = 2;
 									}
-									ClassSumList[i] = ClassSumList[i] + Convert.ToDouble(tb1.Rows[j]["SUMSCORE"]);
-									ClassAchieveList[i] = ClassSumList[i] / (tj[i][0] + tj[i][1]);
-									tb1.Rows.Remove(tb1.Rows[j]);
+									ClassSumList[i] = ClassSumList[i] + Convert.ToDouble(GirlList.Rows[j]["SUMSCORE"]);
+									ClassAchieveList[i] = ClassSumList[i] / (ClassIndex[i][0] + ClassIndex[i][1]);
+									GirlList.Rows.Remove(GirlList.Rows[j]);
 									break;
 								}
 								else
 								{
-									if (j == tb1.Rows.Count - 1)
+									if (j == GirlList.Rows.Count - 1)
 									{
-										tj[i][4] = 0;
+										ClassIndex[i][4] = 0;
 									}
 								}
 							}
 						}
 						else
 						{
-							tj[i][4] = 0;
+							ClassIndex[i][4] = 0;
 						}
 					}
 				}
-				int tj2 = 0;
+				int ActiveClasses = 0;
 				for (int i = 0; i < ClassCount; i++)
 				{
-					tj2 = tj2 + tj[i][4];
+					ActiveClasses = ActiveClasses + ClassIndex[i][4];
 				}
-				if (tj2 == 0)
+				if (ActiveClasses == 0)
 				{
-					tj3 = false;
+					IsAction = false;
 				}
 			}
 			// Tops each class up to Boy/Girl members. A class below the mean ("0") takes the
@@ -798,65 +795,65 @@ namespace AutoClassArithmetic
 			for (int i = 0; i < ClassCount; i++)
 			{
 				className = classList[i].ToString();
-				if (Boy - tj[i][0] > 0 && tb0.Rows.Count != 0)
+				if (Boy - ClassIndex[i][0] > 0 && BoyList.Rows.Count != 0)
 				{
-					for (int j = 0; j < Boy - tj[i][0] && tb0.Rows.Count != 0; j++)
+					for (int j = 0; j < Boy - ClassIndex[i][0] && BoyList.Rows.Count != 0; j++)
 					{
 						string ClassState = ClassAchieveState(SumAchieve, ClassAchieveList[i]);
 						if (_classVolume[i][0] > 0)
 						{
 							if (ClassState == "0")
 							{
-								DataView dv = tb0.DefaultView;
+								DataView dv = BoyList.DefaultView;
 								dv.Sort = "SUMSCORE DESC";
-								// ToTable makes a fresh sorted copy, so tb0 is replaced and the
+								// ToTable makes a fresh sorted copy, so BoyList is replaced and the
 								// row removed from it stays out of later picks.
-								tb0 = dv.ToTable();
-								InsertStudentClass(tb0.Rows[0]["STUID"].ToString(), className, 0, i);
-								tb0.Rows.Remove(tb0.Rows[0]);
+								BoyList = dv.ToTable();
+								InsertStudentClass(BoyList.Rows[0]["STUID"].ToString(), className, 0, i);
+								BoyList.Rows.Remove(BoyList.Rows[0]);
 							}
 							else
 							{
-								DataView dv = tb0.DefaultView;
+								DataView dv = BoyList.DefaultView;
 								dv.Sort = "SUMSCORE Asc";
-								tb0 = dv.ToTable();
-								InsertStudentClass(tb0.Rows[0]["STUID"].ToString(), className, 0, i);
-								tb0.Rows.Remove(tb0.Rows[0]);
+								BoyList = dv.ToTable();
+								InsertStudentClass(BoyList.Rows[0]["STUID"].ToString(), className, 0, i);
+								BoyList.Rows.Remove(BoyList.Rows[0]);
 							}
 						}
 					}
 				}
-				if (Girl - tj[i][1] > 0 && tb1.Rows.Count != 0)
+				if (Girl - ClassIndex[i][1] > 0 && GirlList.Rows.Count != 0)
 				{
-					for (int j = 0; j < Girl - tj[i][1] && tb1.Rows.Count != 0; j++)
+					for (int j = 0; j < Girl - ClassIndex[i][1] && GirlList.Rows.Count != 0; j++)
 					{
 						string ClassState = ClassAchieveState(SumAchieve, ClassAchieveList[i]);
 						if (_classVolume[i][1] > 0)
 						{
 							if (ClassState == "0")
 							{
-								DataView dv = tb1.DefaultView;
+								DataView dv = GirlList.DefaultView;
 								dv.Sort = "SUMSCORE Desc";
-								tb1 = dv.ToTable();
-								InsertStudentClass(tb1.Rows[0]["STUID"].ToString(), className, 1, i);
-								tb1.Rows.Remove(tb1.Rows[0]);
+								GirlList = dv.ToTable();
+								InsertStudentClass(GirlList.Rows[0]["STUID"].ToString(), className, 1, i);
+								GirlList.Rows.Remove(GirlList.Rows[0]);
 							}
 							else
 							{
-								DataView dv = tb1.DefaultView;
+								DataView dv = GirlList.DefaultView;
 								dv.Sort = "SUMSCORE Asc";
-								tb1 = dv.ToTable();
-								InsertStudentClass(tb1.Rows[0]["STUID"].ToString(), className, 1, i);
-								tb1.Rows.Remove(tb1.Rows[0]);
+								GirlList = dv.ToTable();
+								InsertStudentClass(GirlList.Rows[0]["STUID"].ToString(), className, 1, i);
+								GirlList.Rows.Remove(GirlList.Rows[0]);
 							}
 						}
 					}
 				}
 			}
 			pb.Value += 1;
-			// The students left in tb0 and tb1 go to FourthTurn together with class means in
-			// classList order.
-			FourthTurn(tb0, tb1, ClassAchieveList, classList);
+			// The students left in BoyList and GirlList go to FourthTurn together with class means
+			// in classList order.
+			FourthTurn(BoyList, GirlList, ClassAchieveList, classList);
 		}
 		
 		/// <summary>
@@ -928,7 +925,7 @@ namespace AutoClassArithmetic
 			
 			// Boys, highest first, go to the weakest class first and then cycle. Classes with no
 			// boy places are skipped; if every class is full, the while loop never ends.
-			int tj = 0;
+			int Cnt = 0;
 			if (Boy.Rows.Count != 0)
 			{
 				DataView dv1 = Boy.DefaultView;
@@ -936,26 +933,26 @@ namespace AutoClassArithmetic
 				Boy = dv1.ToTable();
 				for (int i = 0; i < Boy.Rows.Count; i++)
 				{
-					bool tj2 = true;
-					while (tj2)
+					bool NotPlaced = true;
+					while (NotPlaced)
 					{
-						int count = Convert.ToInt32(SortList.Rows[tj]["Order"].ToString());
-						if (_classVolume[count][0] != 0)
+						int order = Convert.ToInt32(SortList.Rows[Cnt]["Order"].ToString());
+						if (_classVolume[order][0] != 0)
 						{
-							InsertStudentClass(Boy.Rows[i]["STUID"].ToString(), SortList.Rows[tj]["ClassName"].ToString(), 0, count);
-							tj2 = false;
+							InsertStudentClass(Boy.Rows[i]["STUID"].ToString(), SortList.Rows[Cnt]["ClassName"].ToString(), 0, order);
+							NotPlaced = false;
 						}
-						tj++;
-						if (tj == SortList.Rows.Count)
+						Cnt++;
+						if (Cnt == SortList.Rows.Count)
 						{
-							tj = 0;
+							Cnt = 0;
 						}
 					}
 				}
 			}
 			
 			// Girls cycle from the strongest class downward, the mirror of the boys.
-			tj = SortList.Rows.Count - 1;
+			Cnt = SortList.Rows.Count - 1;
 			if (Girl.Rows.Count != 0)
 			{
 				DataView dv1 = Girl.DefaultView;
@@ -963,19 +960,19 @@ namespace AutoClassArithmetic
 				Girl = dv1.ToTable();
 				for (int i = 0; i < Girl.Rows.Count; i++)
 				{
-					bool tj2 = true;
-					while (tj2)
+					bool NotPlaced = true;
+					while (NotPlaced)
 					{
-						int count = Convert.ToInt32(SortList.Rows[tj]["Order"].ToString());
-						if (_classVolume[count][1] != 0)
+						int order = Convert.ToInt32(SortList.Rows[Cnt]["Order"].ToString());
+						if (_classVolume[order][1] != 0)
 						{
-							InsertStudentClass(Girl.Rows[i]["STUID"].ToString(), SortList.Rows[tj]["ClassName"].ToString(), 1, count);
-							tj2 = false;
+							InsertStudentClass(Girl.Rows[i]["STUID"].ToString(), SortList.Rows[Cnt]["ClassName"].ToString(), 1, order);
+							NotPlaced = false;
 						}
-						tj--;
-						if (tj == -1)
+						Cnt--;
+						if (Cnt == -1)
 						{
-							tj = SortList.Rows.Count - 1;
+							Cnt = SortList.Rows.Count - 1;
 						}
 					}
 				}
@@ -993,21 +990,21 @@ namespace AutoClassArithmetic
 			int sectionCount = 0;
 			while (sectionCount < Sections.Count)
 			{
-				int[][] list = dal.GetClassCountGroup();
+				int[][] classCounts = dal.GetClassCountGroup();
 				int maxInt = 0;
 				int minInt = 100;
 				int maxListInt = 0;
 				int minListInt = 0;
-				for (int listCount = 0; listCount < list.Length; listCount++)
+				for (int listCount = 0; listCount < classCounts.Length; listCount++)
 				{
-					if (maxInt < list[listCount][sectionCount])
+					if (maxInt < classCounts[listCount][sectionCount])
 					{
-						maxInt = list[listCount][sectionCount];
+						maxInt = classCounts[listCount][sectionCount];
 						maxListInt = listCount;
 					}
-					if (minInt > list[listCount][sectionCount])
+					if (minInt > classCounts[listCount][sectionCount])
 					{
-						minInt = list[listCount][sectionCount];
+						minInt = classCounts[listCount][sectionCount];
 						minListInt = listCount;
 					}
 				}
@@ -1037,12 +1034,12 @@ namespace AutoClassArithmetic
 		/// <returns>男生和女生总数的集合 0表示男生 1表示女生</returns>
 		public int[] getStudentCount()
 		{
-			string sql1 = string.Format("SELECT COUNT(STUID) AS StudentCount,STUXB FROM STU WHERE FLAG = {0} GROUP BY STUXB ", Common.MAIN_FLAG);
-			DataTable tb = DBHelperAccess.Query(sql1).Tables[0];
+			string strSql = string.Format("SELECT COUNT(STUID) AS StudentCount,STUXB FROM STU WHERE FLAG = {0} GROUP BY STUXB ", Common.MAIN_FLAG);
+			DataTable tb = DBHelperAccess.Query(strSql).Tables[0];
 			int[] StudentCount = new int[2];
 			for (int i = 0; i < tb.Rows.Count; i++)
 			{
-				if (Convert.ToBoolean(tb.Rows[i][1]) == true)
+				if (Convert.ToBoolean(tb.Rows[i][1]))
 				{
 					StudentCount[1] = Convert.ToInt32(tb.Rows[i][0]);
 				}
@@ -1065,14 +1062,14 @@ namespace AutoClassArithmetic
 			double[][] Avg = new double[2][];
 			Avg[0] = new double[CourseCount];
 			Avg[1] = new double[CourseCount];
-			string i = string.Empty;
+			string strProperty = string.Empty;
 			for (int j = 1; j <= CourseCount; j++)
 			{
-				i += "ROUND(AVG(SCORE" + j.ToString() + "),2),";
+				strProperty += "ROUND(AVG(SCORE" + j.ToString() + "),2),";
 			}
 			// The trailing comma of the list is kept so that STUXB follows it. That makes STUXB
 			// column CourseCount, which the loop reads.
-			strSql.AppendFormat("SELECT {0} STUXB FROM STU WHERE FLAG = {1} AND ", i, Common.MAIN_FLAG);
+			strSql.AppendFormat("SELECT {0} STUXB FROM STU WHERE FLAG = {1} AND ", strProperty, Common.MAIN_FLAG);
 			strSql.Append("SUMSCORE <> 0 GROUP BY STUXB ");
 			DataTable tb = DBHelperAccess.Query(strSql.ToString()).Tables[0];
 			foreach (DataRow dr in tb.Rows)
@@ -1116,8 +1113,8 @@ namespace AutoClassArithmetic
 		/// </summary>
 		private void AddListView()
 		{
-			DataTable dr = dal.GetTrackStudentList();
-			foreach(DataRow row in dr.Rows)
+			DataTable dt = dal.GetTrackStudentList();
+			foreach(DataRow row in dt.Rows)
 			{
 				ListViewItem li = new ListViewItem(row["STUID"].ToString());
 				li.SubItems.Add(row["STUXM"].ToString());
@@ -1125,7 +1122,7 @@ namespace AutoClassArithmetic
 				li.SubItems.Add(row["BJ"].ToString()+"组");
 				_listView.Items.Add(li);
 			}
-			System.Windows.Forms.Application.DoEvents();
+			Application.DoEvents();
 		}			
 		
 		/// <summary>
