@@ -43,8 +43,8 @@ namespace AutoClassArithmetic
 
             // No sort order is given, so students are dealt in the order the table returns them.
             // Unlike Snake, no score ranking is applied here.
-            DataRow[] man = student.Select("STUXB = 0");
-            DataRow[] wam = student.Select("STUXB = 1");
+            DataRow[] boys = student.Select("STUXB = 0");
+            DataRow[] girls = student.Select("STUXB = 1");
 
             //设置班级数变量
             int classCount = AutoClassLibrary.Common.MAIN_CLASSES;
@@ -56,7 +56,7 @@ namespace AutoClassArithmetic
             int[] rand = b.GetRandom(classCount);
             bool flag = true; //当是按照当前次序往后排时，flag = true，否则为假
             //处理男生排班
-            foreach (DataRow dr in man)
+            foreach (DataRow dr in boys)
             {
                 //获取随机班级
                 dr["BJ"] = rand[classPos];
@@ -89,7 +89,7 @@ namespace AutoClassArithmetic
             // Girls begin at the highest position and head downward, so their order mirrors the
             // boys'. For classCount 4 the positions are 3,2,1,0,0,1...
             flag = false;
-            foreach (DataRow dr in wam)
+            foreach (DataRow dr in girls)
             {
                 //获取随机班级
                 dr["BJ"] = rand[classPos];

@@ -29,16 +29,16 @@ namespace AutoClassArithmetic
         {
             dal.ClearResult();
             Random rdm = new Random();
-            foreach (DataRow scheduling in _studentTable.Rows)
+            foreach (DataRow student in _studentTable.Rows)
             {
                 // Random keys in 0..9999 are written into BJ only so the Select calls below can
                 // sort by them, giving a shuffled order; duplicate keys keep whatever order Select
                 // returns.
-                scheduling["BJ"] = rdm.Next(10000);
+                student["BJ"] = rdm.Next(10000);
             }
 
-            DataRow[] _dtBoy = _studentTable.Select("STUXB = FALSE", "BJ");//先排序后分班
-            DataRow[] _dtGirl = _studentTable.Select("STUXB = TRUE", "BJ");
+            DataRow[] boys = _studentTable.Select("STUXB = FALSE", "BJ");//先排序后分班
+            DataRow[] girls = _studentTable.Select("STUXB = TRUE", "BJ");
             // Two steps per student: one while dealing by gender, one while saving; students in
             // neither gender filter are not counted in the first pass.
             _progressBar.Maximum = _studentTable.Rows.Count*2;
@@ -46,10 +46,10 @@ namespace AutoClassArithmetic
             int i = 0;
             int mainClasses = Common.MAIN_CLASSES;
             Balance balance = new Balance();
-            int[] arry = balance.GetRandom(mainClasses);//调用获取随机数
-            foreach (DataRow boy in _dtBoy)
+            int[] classOrder = balance.GetRandom(mainClasses);//调用获取随机数
+            foreach (DataRow boy in boys)
             {
-                boy["BJ"] = arry[i];
+                boy["BJ"] = classOrder[i];
                 if (i == mainClasses - 1)
                 {
                     i = 0;
@@ -62,9 +62,9 @@ namespace AutoClassArithmetic
             }
             // i is not reset, so girls continue the class rotation after the last boy, keeping
             // class sizes within one of each other overall.
-            foreach (DataRow girl in _dtGirl)
+            foreach (DataRow girl in girls)
             {
-                girl["BJ"] = arry[i];
+                girl["BJ"] = classOrder[i];
                 if (i == mainClasses - 1)
                 {
                     i = 0;
@@ -75,16 +75,16 @@ namespace AutoClassArithmetic
                 }
                 _progressBar.Value += 1;
             }
-            foreach (DataRow temp in _studentTable.Rows)
+            foreach (DataRow student in _studentTable.Rows)
             {
                 // Every student is saved, including those not shown in the list.
-                dal.UpdateStudentClass(temp["STUID"].ToString(), Int32.Parse(temp["BJ"].ToString()));//更新表
-                if (Convert.ToBoolean(temp["TFLAG"]))//插入结果listView
+                dal.UpdateStudentClass(student["STUID"].ToString(), Int32.Parse(student["BJ"].ToString()));//更新表
+                if (Convert.ToBoolean(student["TFLAG"]))//插入结果listView
                 {
-                    ListViewItem item = new ListViewItem(temp["STUID"].ToString());
-                    item.SubItems.Add(temp["STUXM"].ToString());
-                    item.SubItems.Add(Convert.ToBoolean(temp["STUXB"]) ? "女" : "男");
-                    item.SubItems.Add(temp["BJ"].ToString() + "组");
+                    ListViewItem item = new ListViewItem(student["STUID"].ToString());
+                    item.SubItems.Add(student["STUXM"].ToString());
+                    item.SubItems.Add(Convert.ToBoolean(student["STUXB"]) ? "女" : "男");
+                    item.SubItems.Add(student["BJ"].ToString() + "组");
                     _listView.Items.Add(item);
                     // Lets the form repaint while the loop runs on the UI thread.
                     Application.DoEvents();//刷新界面

@@ -53,8 +53,8 @@ namespace AutoClassArithmetic
 
             // STUXB 0 is listed as 男 and 1 as 女. Each group is ranked by score, so the strongest
             // students are spread first and dealt evenly across classes.
-            DataRow[] man = _student.Select("STUXB = 0", "SUMSCORE DESC");
-            DataRow[] wam = _student.Select("STUXB = 1", "SUMSCORE DESC");
+            DataRow[] boys = _student.Select("STUXB = 0", "SUMSCORE DESC");
+            DataRow[] girls = _student.Select("STUXB = 1", "SUMSCORE DESC");
 
             //设置班级数变量
             int classCount = AutoClassLibrary.Common.MAIN_CLASSES;
@@ -67,7 +67,7 @@ namespace AutoClassArithmetic
             int[] rand = b.GetRandom(classCount);
             bool flag = true; //当是按照当前次序往后排时，flag = true，否则为假
             //处理男生排班
-            foreach (DataRow dr in man)
+            foreach (DataRow dr in boys)
             {
                 //获取随机班级
                 dr["BJ"] = rand[classPos];
@@ -102,7 +102,7 @@ namespace AutoClassArithmetic
             // positions run 2,1,0,0,1,2..., the mirror of the boys' order, so each class's totals
             // balance between the sexes.
             flag = false;
-            foreach (DataRow dr in wam)
+            foreach (DataRow dr in girls)
             {
                 //获取随机班级
                 dr["BJ"] = rand[classPos];

@@ -57,20 +57,19 @@ namespace AutoClassArithmetic
         private bool FIRST() 
         {
             DataTable dt = dal.GetStudentTable(0);//男生数据
-            int i = 0;
             // Row i and the row counted from the end get the same class, and the classes repeat in
             // ClassOrder, so with 4 classes and 10 boys rows 0–3 and 9–6 take classes 1–4 of the
             // order and rows 4–5 take the first again.
-            for (i = 0; i < (dt.Rows.Count + 1) / 2; i++)//正序
+            for (int i = 0; i < (dt.Rows.Count + 1) / 2; i++)//正序
             {
                 dt.Rows[i]["BJ"] = ClassOrder[i % ClassOrder.Length];
                 dt.Rows[dt.Rows.Count - i - 1]["BJ"] = ClassOrder[i % ClassOrder.Length];//逆序
             }
             DataTable dtGirl = dal.GetStudentTable(1);
-            for (int i1 = 0; i1 < (dtGirl.Rows.Count + 1) / 2; i1++)
+            for (int i = 0; i < (dtGirl.Rows.Count + 1) / 2; i++)
             {
-                dtGirl.Rows[i1]["BJ"] = ClassOrder[i1 % ClassOrder.Length];
-                dtGirl.Rows[dtGirl.Rows.Count - i1 - 1]["BJ"] = ClassOrder[i1 % ClassOrder.Length];//逆序
+                dtGirl.Rows[i]["BJ"] = ClassOrder[i % ClassOrder.Length];
+                dtGirl.Rows[dtGirl.Rows.Count - i - 1]["BJ"] = ClassOrder[i % ClassOrder.Length];//逆序
             }
             dal.InsertStudentClass(dt);
             dal.InsertStudentClass(dtGirl);
