@@ -168,18 +168,18 @@ namespace AutoClassLibrary
                 strSql.AppendFormat("UPDATE STU SET STUXM = '{0}',STUXB = {1} ", SqlText(model.STUXM), model.STUXB ? 1 : 0, model.STUFLAG ? 1 : 0);
                 switch (Common.MAIN_TYPE)
                 {
-                    case "小学随机版":
+                    case Common.AUTOCLASS_RANDOM:
                         break;
-                    case "初中分值版":
+                    case Common.AUTOCLASS_SCORE:
                         strSql.AppendFormat(",SCORE1 = {0}", model.SCORE1);
                         strSql.AppendFormat(",SCORE2 = {0}", model.SCORE2);
                         strSql.AppendFormat(",SCORE3 = {0}", model.SCORE3);
                         strSql.AppendFormat(",SUMSCORE = {0}", model.SUMSCORE);
                         break;
-                    case "初中等第版":
+                    case Common.AUTOCLASS_LEVEL:
                         strSql.AppendFormat(",LEVEL1 = '{0}',LEVEL2 = '{1}',LEVEL3 = '{2}' ", SqlText(model.LEVEL1), SqlText(model.LEVEL2), SqlText(model.LEVEL3));
                         break;
-                    case "小学分值版":
+                    case Common.AUTOCLASS_PSCORE:
                         strSql.AppendFormat(",SCORE1 = {0},SUMSCORE = {1} ", model.SCORE1, model.SUMSCORE);
                         break;
                     default:
@@ -195,25 +195,25 @@ namespace AutoClassLibrary
                 // leaves the SQL empty.
                 switch (Common.MAIN_TYPE)
                 {
-                    case "初中分值版":
+                    case Common.AUTOCLASS_SCORE:
                         strSql.Append("INSERT INTO STU (STUID,STUXM,STUXB,FLAG,SCORE1,SCORE2,SCORE3,SUMSCORE) VALUES (");
                         strSql.AppendFormat("'{0}','{1}',{2},{3},{4},{5},{6},{7})",
                                                                     SqlText(model.STUID), SqlText(model.STUXM), model.STUXB ? 1 : 0, model.FLAG,
                                                                     model.SCORE1, model.SCORE2, model.SCORE3, model.SUMSCORE);
                         break;
-                    case "初中等第版":
+                    case Common.AUTOCLASS_LEVEL:
                         strSql.Append("INSERT INTO STU (STUID,STUXM,STUXB,FLAG,LEVEL1,LEVEL2,LEVEL3) VALUES (");
                         strSql.AppendFormat("'{0}','{1}',{2},{3},'{4}','{5}','{6}')",
                                                                     SqlText(model.STUID), SqlText(model.STUXM), model.STUXB ? 1 : 0, model.FLAG,
                                                                     SqlText(model.LEVEL1), SqlText(model.LEVEL2), SqlText(model.LEVEL3));
                         break;
-                    case "小学分值版":
+                    case Common.AUTOCLASS_PSCORE:
                         strSql.Append("INSERT INTO STU (STUID,STUXM,STUXB,FLAG,SCORE1,SUMSCORE) VALUES (");
                         strSql.AppendFormat("'{0}','{1}',{2},{3},{4},{5})",
                                                                     SqlText(model.STUID), SqlText(model.STUXM), model.STUXB ? 1 : 0, model.FLAG,
                                                                     model.SCORE1, model.SUMSCORE);
                         break;
-                    case "小学随机版":
+                    case Common.AUTOCLASS_RANDOM:
                         strSql.Append("INSERT INTO STU (STUID,STUXM,STUXB,FLAG) VALUES (");
                         strSql.AppendFormat("'{0}','{1}',{2},{3})", SqlText(model.STUID), SqlText(model.STUXM), model.STUXB ? 1 : 0, model.FLAG,
                                                                     model.SCORE1, model.SCORE2, model.SCORE3, model.SUMSCORE);
@@ -270,36 +270,36 @@ namespace AutoClassLibrary
             StringBuilder strSql = new StringBuilder();
             int courses = Common.MAIN_COURSES;
             strSql.AppendFormat("SELECT STUID AS {0}, STUXM AS {1}, IIF(STUXB = 0,'男','女') AS {2} ",
-                                                  "学生编号", "学生姓名", "学生性别");
+                                                  Common.EXINFO_1, Common.EXINFO_2, Common.EXINFO_3);
             switch (Common.MAIN_TYPE)
             {
-                case "小学随机版":
+                case Common.AUTOCLASS_RANDOM:
                     break;
-                case "初中分值版":
-                    strSql.AppendFormat(",SCORE1 AS {0}", "科目1");
+                case Common.AUTOCLASS_SCORE:
+                    strSql.AppendFormat(",SCORE1 AS {0}", Common.EXINFO_4);
                     if (courses > 1)
                     {
-                        strSql.AppendFormat(",SCORE2 AS {0}", "科目2");
+                        strSql.AppendFormat(",SCORE2 AS {0}", Common.EXINFO_5);
                     }
                     if (courses > 2)
                     {
-                        strSql.AppendFormat(",SCORE3 AS {0}", "科目3");
+                        strSql.AppendFormat(",SCORE3 AS {0}", Common.EXINFO_6);
                     }
                     strSql.Append(", SUMSCORE AS 总分 ");
                     break;
-                case "初中等第版":
-                    strSql.AppendFormat(",LEVEL1 AS {0}", "等级1");
+                case Common.AUTOCLASS_LEVEL:
+                    strSql.AppendFormat(",LEVEL1 AS {0}", Common.EXINFO_7);
                     if (courses > 1)
                     {
-                        strSql.AppendFormat(",LEVEL2 AS {0}", "等级2");
+                        strSql.AppendFormat(",LEVEL2 AS {0}", Common.EXINFO_8);
                     }
                     if (courses > 2)
                     {
-                        strSql.AppendFormat(",LEVEL3 AS {0}", "等级3");
+                        strSql.AppendFormat(",LEVEL3 AS {0}", Common.EXINFO_9);
                     }
                     break;
-                case "小学分值版":
-                    strSql.AppendFormat(",SCORE1 AS {0}, SUMSCORE AS 总分 ", "科目1");
+                case Common.AUTOCLASS_PSCORE:
+                    strSql.AppendFormat(",SCORE1 AS {0}, SUMSCORE AS 总分 ", Common.EXINFO_4);
                     break;
                 default:
                     break;
@@ -337,20 +337,20 @@ namespace AutoClassLibrary
             strSql.Append("SELECT FLAG,STUID,STUXM,STUXB");
             switch (Common.MAIN_TYPE)
             {
-                case "初中分值版":
+                case Common.AUTOCLASS_SCORE:
                     // Students whose total score is 0 are left out of placement in the score
                     // editions.
                     strSql.AppendFormat(",SCORE1,SCORE2,SCORE3,SUMSCORE,BJ,TFLAG FROM STU WHERE FLAG = {0} AND SUMSCORE <> 0 ", Common.MAIN_FLAG);
                     break;
-                case "初中等第版":
+                case Common.AUTOCLASS_LEVEL:
                     // The grade edition sorts by the three levels so that students with the same
                     // grades are next to each other.
                     strSql.AppendFormat(",LEVEL1,LEVEL2,LEVEL3,BJ,TFLAG FROM STU WHERE FLAG = {0} ORDER BY LEVEL1,LEVEL2,LEVEL3", Common.MAIN_FLAG);
                     break;
-                case "小学分值版":
+                case Common.AUTOCLASS_PSCORE:
                     strSql.AppendFormat(",SCORE1,SUMSCORE,BJ,TFLAG FROM STU WHERE FLAG = {0} AND SUMSCORE <> 0", Common.MAIN_FLAG);
                     break;
-                case "小学随机版":
+                case Common.AUTOCLASS_RANDOM:
                     strSql.AppendFormat(",BJ,TFLAG FROM STU WHERE FLAG = {0}", Common.MAIN_FLAG);
                     break;
                 default:
@@ -419,8 +419,8 @@ namespace AutoClassLibrary
         {
             // Rows are ordered by class and then by name, so the sequence numbers inside a class
             // follow name order.
-            DataTable dtStudnetNo = DBHelperAccess.Query(string.Format("SELECT STUID,BJ FROM STU WHERE FLAG = {0} ORDER BY BJ,STUXM ASC", Common.MAIN_FLAG)).Tables[0];
-            pb.Maximum = dtStudnetNo.Rows.Count;
+            DataTable dtStudentNo = DBHelperAccess.Query(string.Format("SELECT STUID,BJ FROM STU WHERE FLAG = {0} ORDER BY BJ,STUXM ASC", Common.MAIN_FLAG)).Tables[0];
+            pb.Maximum = dtStudentNo.Rows.Count;
             pb.Value = 0;
             string strDatePrefix, stuId;
             int intClass;
@@ -432,14 +432,14 @@ namespace AutoClassLibrary
             // that range get no new STUNO.
             for (intClass = 1; intClass <= Common.MAIN_CLASSES; intClass++) //循环班级
             {
-                drs = dtStudnetNo.Select(string.Format("BJ = {0}", intClass.ToString()));
+                drs = dtStudentNo.Select(string.Format("BJ = {0}", intClass.ToString()));
                 for (int i = 0; i < drs.Length; i++)
                 {
                     // The number is the four-digit current year, then the class as two digits,
                     // then the position in the class as two digits. For example, the 7th student
                     // of class 3 gets YYYY0307. A class of more than 99 students gives a
                     // three-digit tail.
-                    strNewStuId = strDatePrefix.ToString() + intClass.ToString("D2") + (i + 1).ToString("D2");
+                    strNewStuId = strDatePrefix + intClass.ToString("D2") + (i + 1).ToString("D2");
                     stuId = drs[i]["STUID"].ToString();
                     DBHelperAccess.ExecuteSql(string.Format("UPDATE STU SET STUNO = '{0}' WHERE STUID = '{1}' AND FLAG = {2}", strNewStuId, SqlText(stuId), Common.MAIN_FLAG));
                     pb.Value += 1;
@@ -565,8 +565,8 @@ namespace AutoClassLibrary
                 {
                     // BJ is 1-based here, so a BJ of 3 fills count[2]. This needs BJ to lie
                     // between 1 and MAIN_CLASSES.
-                    int StuCount = int.Parse(dr[1].ToString());
-                    count[StuCount - 1][i] = int.Parse(dr[0].ToString());
+                    int intClass = int.Parse(dr[1].ToString());
+                    count[intClass - 1][i] = int.Parse(dr[0].ToString());
                 }
             }
             return count;
@@ -608,18 +608,18 @@ namespace AutoClassLibrary
                 bool sex = Convert.ToBoolean(dt.Rows[0][1]);
                 // sex.ToString() gives "True" or "False", which the query compares against STUXB
                 // as a boolean literal.
-                string intReturn = DBHelperAccess.Scalar(string.Format(sql2, section2.Split('-')[0],
+                string partnerId = DBHelperAccess.Scalar(string.Format(sql2, section2.Split('-')[0],
                                                                              section2.Split('-')[1], Common.MAIN_FLAG, bj2, sex.ToString()));
                 // If no same-sex partner is found, this returns false. Pairs swapped in earlier
                 // passes stay swapped.
-                if (string.IsNullOrEmpty(intReturn))
+                if (string.IsNullOrEmpty(partnerId))
                 {
                     return false;
                 }
                 // Both students are looked up before either update runs. Updating first would let
                 // the second query pick up the student who was just moved.
                 DBHelperAccess.ExecuteSql(string.Format("UPDATE STU SET BJ = {0} WHERE STUID = '{1}' AND FLAG = {2} ", bj2, SqlText(stuId), Common.MAIN_FLAG));
-                DBHelperAccess.ExecuteSql(string.Format("UPDATE STU SET BJ = {0} WHERE STUID = '{1}' AND FLAG = {2} ", bj1, SqlText(intReturn), Common.MAIN_FLAG));
+                DBHelperAccess.ExecuteSql(string.Format("UPDATE STU SET BJ = {0} WHERE STUID = '{1}' AND FLAG = {2} ", bj1, SqlText(partnerId), Common.MAIN_FLAG));
             }
             return true;
         }
@@ -638,11 +638,11 @@ namespace AutoClassLibrary
             DataTable dtResult = DBHelperAccess.Query(strSql.ToString()).Tables[0];
             int intCount = 0;
             int.TryParse(dtResult.Rows[0][0].ToString(), out intCount);
-            int result1 = intCount;
+            int intTotal = intCount;
             intCount = 0;
             int.TryParse(dtResult.Rows[1][0].ToString(), out intCount);
-            int result2 = intCount;
-            return string.Format("共参与分班{0}人 其中{1}人分班成功", result1, result2);
+            int intPlaced = intCount;
+            return string.Format("共参与分班{0}人 其中{1}人分班成功", intTotal, intPlaced);
         }
 
         /// <summary>
@@ -682,8 +682,8 @@ namespace AutoClassLibrary
                 // In Access, TRUE is -1 and FALSE is 0, so DESC returns the boy row before the
                 // girl row. "0/" is therefore replaced while the right side still reads "/0".
                 strSql.AppendFormat("SELECT STUXB,COUNT(STUID) FROM STU WHERE FLAG={0} AND BJ = {1} GROUP BY STUXB ORDER BY STUXB DESC ", Common.MAIN_FLAG, i);
-                DataTable dtBodys = DBHelperAccess.Query(strSql.ToString()).Tables[0];
-                foreach (DataRow dr in dtBodys.Rows)
+                DataTable dtSexCount = DBHelperAccess.Query(strSql.ToString()).Tables[0];
+                foreach (DataRow dr in dtSexCount.Rows)
                 {
                     foreach (Report_ScoreModel model in reportList)
                     {
@@ -747,7 +747,7 @@ namespace AutoClassLibrary
             StringBuilder strSql = new StringBuilder();
             // Only the junior-high score edition reports per-course averages. The other editions
             // report the total as 科目1.
-            if (Common.MAIN_TYPE == "初中分值版")
+            if (Common.MAIN_TYPE == Common.AUTOCLASS_SCORE)
             {
                 strSql.Append("SELECT BJ,ROUND(AVG(SCORE1),2) AS A1,ROUND(AVG(SCORE2),2) AS A2,ROUND(AVG(SCORE3),2) AS A3 ");
                 strSql.AppendFormat("FROM STU WHERE FLAG = {0} AND BJ IS NOT NULL GROUP BY BJ ORDER BY BJ", Common.MAIN_FLAG);
@@ -767,7 +767,7 @@ namespace AutoClassLibrary
                 reportModel.AvgScore = double.Parse(dt.Rows[i]["A1"].ToString());
                 reportList.Add(reportModel);
                 // Each class adds three rows in this edition and one row in the others.
-                if (Common.MAIN_TYPE == "初中分值版")
+                if (Common.MAIN_TYPE == Common.AUTOCLASS_SCORE)
                 {
                     reportModel = new Report_ClassAvg();
                     reportModel.ClassName = dt.Rows[i]["BJ"].ToString() + "组";

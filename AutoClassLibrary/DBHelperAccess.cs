@@ -12,7 +12,7 @@ namespace AutoClassLibrary
     public class DBHelperAccess
     {
         //设置连接access2003的连接字符串，数据访问密码写在字符串内
-        public static string constring = " Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Application.StartupPath.ToString() + "\\base.dat;Jet OLEDB:Database Password=YOUR_DB_PASSWORD";
+        public static string constring = " Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Application.StartupPath + "\\base.dat;Jet OLEDB:Database Password=YOUR_DB_PASSWORD";
 
         /// <summary>
         /// The connection is built once from the path at type load, so base.dat must sit in the
